@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Tests share one engine, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test from a fresh engine with its own save folder, and sets serialized fields as
+/// the inspector would.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string saveFolder = Path.Combine(Path.GetTempPath(), "platformer-tests", Guid.NewGuid().ToString("N"));
+
+    protected EngineTest()
+    {
+        Directory.CreateDirectory(saveFolder);
+        EngineHost.Reset();
+        EngineHost.PersistentDataPath = saveFolder;
+    }
+
+    public virtual void Dispose()
+    {
+        EngineHost.Reset();
+        Directory.Delete(saveFolder, true);
+    }
+
+    protected static T Set<T>(T target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return target;
+            }
+        }
+        throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+}
