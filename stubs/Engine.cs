@@ -54,6 +54,7 @@ namespace UnityEngine
             activeScene = new SceneData { name = "Untitled" };
             loadedScenes.Add(activeScene);
             Time.Reset();
+            Physics2D.Reset();
             if (OnReset != null) OnReset();
         }
 
@@ -346,6 +347,7 @@ namespace UnityEngine
                 RunStarts();
                 Broadcast("FixedUpdate");
                 foreach (Component c in Updatable()) if (CanUpdate(c)) c.EngineFixedUpdate();
+                Physics2D.Step();
                 if (PhysicsStep != null) PhysicsStep();
                 StepCoroutines(Phase.Fixed);
                 Time.EndFixedStep();
