@@ -132,8 +132,8 @@ public class PlayerInputReader : MonoBehaviour
             && ((Keyboard.current.digit0Key.isPressed) && Keyboard.current.shiftKey.wasPressedThisFrame
             || Keyboard.current.digit0Key.wasPressedThisFrame && Keyboard.current.shiftKey.isPressed))
         {
-            // Shift plus 0 toggles the freeze. Either key may be pressed second, but they must
-            // come in on different frames.
+            // Shift plus 0 toggles the freeze. Either key may be pressed second, or both on the
+            // same frame.
             DEBUG_FREEZE_INPUT = !DEBUG_FREEZE_INPUT;
         }
     }

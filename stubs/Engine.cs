@@ -340,6 +340,7 @@ namespace UnityEngine
         internal static void Frame()
         {
             Time.BeginFrame();
+            InputSystem.InputHost.BeginFrame();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
                 Time.BeginFixedStep();

@@ -24,6 +24,7 @@ namespace UnityEngine
             Screen.Reset();
             LayerMask.Reset();
             Resources.Reset();
+            InputSystem.InputHost.Reset();
             PlayedSounds.Clear();
         }
 
@@ -39,6 +40,13 @@ namespace UnityEngine
         {
             animator.AddState(name, length, next, behaviours);
         }
+
+        // Input: hold and release keys and gamepad buttons by control path ("<Keyboard>/space",
+        // "<Gamepad>/buttonSouth"), set a gamepad stick ("<Gamepad>/leftStick"). Using the gamepad
+        // plugs it in. What is held becomes the input state at the start of the next Frame.
+        public static void Hold(string controlPath) { InputSystem.InputHost.Set(controlPath, 1); }
+        public static void Release(string controlPath) { InputSystem.InputHost.Set(controlPath, 0); }
+        public static void SetStick(string stickPath, Vector2 value) { InputSystem.InputHost.SetStick(stickPath, value); }
 
         public static void Frame() { Engine.Frame(); }
 
