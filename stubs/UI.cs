@@ -7,6 +7,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         [SerializeField] RenderMode mode;
