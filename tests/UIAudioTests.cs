@@ -272,7 +272,7 @@ public class UIAudioTests : EngineTest
         GameManager.instance.data.itemsCollectedImages.AddRange(new[] { "Placeholder", "Placeholder" });
         menu.UpdateInventory();
         EngineHost.Frame();
-        Transform items = menu.transform.GetChild(4);
+        Transform items = menu.transform.GetChild(menu.transform.childCount - 1);
         // Cells of 100 x 50: the 64 x 64 sprite is fitted to 50 x 50.
         Assert.Equal(new Vector2(50, 50), ((RectTransform)items.GetChild(0)).sizeDelta);
         Assert.True(new Vector3(-100, 50, 0) == items.GetChild(0).position);
