@@ -1,6 +1,7 @@
 // Part of the stand-in for Unity: UnityEvent and UnityAction (runtime listeners only).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -13,6 +14,12 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
+
+        // Listeners on destroyed objects are skipped, as Unity does.
+        internal IEnumerable<Delegate> Live()
+        {
+            return listeners.ToArray().Where(d => !(d.Target is Object o) || o);
+        }
         public void RemoveAllListeners() { listeners.Clear(); }
         public int GetPersistentEventCount() { return 0; }
     }
@@ -22,7 +29,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void Invoke() { foreach (Delegate d in listeners.ToArray()) ((UnityAction)d)(); }
+        public void Invoke() { foreach (Delegate d in Live()) ((UnityAction)d)(); }
     }
 
     [Serializable]
@@ -30,7 +37,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0) { foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0) { foreach (Delegate d in Live()) ((UnityAction<T0>)d)(arg0); }
     }
 
     [Serializable]
@@ -38,7 +45,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Live()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 
     [Serializable]
@@ -46,6 +53,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in Live()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
     }
 }

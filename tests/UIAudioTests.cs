@@ -150,7 +150,6 @@ public class UIAudioTests : EngineTest
         Load("Level", () =>
         {
             Add<EventSystem>("EventSystem");
-            // Before the player, so it reads the reader's pause flag before the reader clears it.
             menu = Add<UIPauseMenu>("PauseMenu");
             Set(menu, "pauseScreen", pause = NewScreen("Pause", NewScreen("Game", null)));
             Set(menu, "settingsScreen", settings = NewScreen("Settings", pause));
@@ -160,8 +159,7 @@ public class UIAudioTests : EngineTest
             p = Player();
             Hud();
         });
-        // What the pause key sets; the Input stand-in does not press keys yet.
-        void PressPause() { p.input.pause = true; EngineHost.Frame(); }
+        void PressPause() { EngineHost.Hold("<Keyboard>/escape"); EngineHost.Frame(); EngineHost.Release("<Keyboard>/escape"); }
         EngineHost.Frames(40);
         PressPause();
         EngineHost.Frames(30);
