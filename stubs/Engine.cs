@@ -276,7 +276,6 @@ namespace UnityEngine
                 co.wait = y;
                 co.waitFrame = Time.frameCount;
                 if (y is WaitForSeconds ws) co.waitTime = Time.time + ws.seconds;
-                if (y is WaitForSecondsRealtime wr) co.waitTime = Time.realtimeSinceStartup + wr.waitTime;
                 return;
             }
         }
@@ -288,7 +287,6 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
             if (phase != Phase.Update) return false;
             if (w is WaitForSeconds) return Time.time >= co.waitTime;
-            if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.waitTime;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is Coroutine other) return other.done;
             if (w is AsyncOperation op) return op.isDone;
@@ -446,8 +444,19 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         public float waitTime;
+        float until = -1;
         public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { return false; } }
+        // The real-time clock starts at the first ask, as the coroutine begins to wait.
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0) until = Time.realtimeSinceStartup + waitTime;
+                if (Time.realtimeSinceStartup < until - 1e-5f) return true;
+                until = -1;
+                return false;
+            }
+        }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
