@@ -222,14 +222,15 @@ namespace UnityEngine
                 body.velocity = Vector2.zero;
                 return;
             }
-            body.velocity += gravity * body.gravityScale * dt;
-            Vector2 v = body.velocity;
-            if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-            if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
             List<Collider2D> own = body.GetComponentsInChildren<Collider2D>().Where(c => c.enabled && !c.isTrigger).ToList();
             List<Collider2D> solids = all.Where(s => !s.isTrigger && s.attachedRigidbody == null && !own.Contains(s)
                 && !GetIgnoreLayerCollision(s.gameObject.layer, body.gameObject.layer)).ToList();
             var hits = new HashSet<Collider2D>();
+            Depenetrate(body, own, solids, hits);
+            body.velocity += gravity * body.gravityScale * dt;
+            Vector2 v = body.velocity;
+            if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+            if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
             // Velocity into a contact is zeroed.
             if (Sweep(body, own, solids, true, v.x * dt, hits)) body.velocity = new Vector2(0, body.velocity.y);
             if (Sweep(body, own, solids, false, v.y * dt, hits)) body.velocity = new Vector2(body.velocity.x, 0);
@@ -240,6 +241,34 @@ namespace UnityEngine
             }
             body.contacts.Clear();
             body.contacts.UnionWith(hits);
+        }
+
+        // A body left inside a solid (MovePosition puts it anywhere) is pushed out the shortest way.
+        static void Depenetrate(Rigidbody2D body, List<Collider2D> own, List<Collider2D> solids, HashSet<Collider2D> hits)
+        {
+            foreach (Collider2D mine in own)
+            {
+                foreach (Collider2D s in solids)
+                {
+                    mine.Bounds(out Vector2 bmin, out Vector2 bmax);
+                    s.Bounds(out Vector2 smin, out Vector2 smax);
+                    float[] pushes = { smax.y - bmin.y, smin.y - bmax.y, smax.x - bmin.x, smin.x - bmax.x };
+                    if (pushes[0] <= 1e-4f || pushes[1] >= -1e-4f || pushes[2] <= 1e-4f || pushes[3] >= -1e-4f) continue;
+                    float push = pushes.OrderBy(Mathf.Abs).First();
+                    Vector2 v = body.velocity;
+                    if (push == pushes[0] || push == pushes[1])
+                    {
+                        body.transform.position += new Vector3(0, push, 0);
+                        if (push * v.y < 0) body.velocity = new Vector2(v.x, 0);
+                    }
+                    else
+                    {
+                        body.transform.position += new Vector3(push, 0, 0);
+                        if (push * v.x < 0) body.velocity = new Vector2(0, v.y);
+                    }
+                    hits.Add(s);
+                }
+            }
         }
 
         // Moves the body along one axis as far as the solids allow; true when a solid stopped it.
@@ -285,7 +314,8 @@ namespace UnityEngine
                 {
                     Collider2D a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    if (a.gameObject == b.gameObject || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
+                    // Only pairs with a body, and not two parts of the same body.
+                    if (a.attachedRigidbody == b.attachedRigidbody || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
                     b.Bounds(out Vector2 bmin, out Vector2 bmax);
                     if (amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y) now.Add(Pair(a, b));
                 }
