@@ -68,8 +68,7 @@ public class Bench : MonoBehaviour
 
         SitText.gameObject.SetActive(touchingPlayer);
 
-        // Runs every fixed step while interact is held, so ToggleBench may be called on
-        // consecutive steps.
+        // interact is true for one fixed step per press, so each press toggles once.
         if (player.input.interact)
         {
             if (touchingPlayer || usedByPlayer)

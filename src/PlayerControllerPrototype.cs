@@ -412,6 +412,8 @@ public class PlayerControllerPrototype : MonoBehaviour
                     {
                         direction.y = -1;
                     }
+                    // Normalized, so the blink travels the cast's distance, as far as blinkDistance.
+                    direction.Normalize();
                     // The ground cast finds where the blink would hit terrain. Hits against
                     // hitableLayer are gathered only up to that distance.
                     RaycastHit2D bypass = Physics2D.CircleCast(transform.position, 0.2f, direction, blinkDistance, groundLayer);
@@ -422,9 +424,8 @@ public class PlayerControllerPrototype : MonoBehaviour
                         Debug.DrawLine(transform.position, bypass.point);
                         hits = Physics2D.CircleCastAll(transform.position, 1f, direction, bypass.distance, hitableLayer);
                         GameObject blinkyEffect = Instantiate(blinkEffect, transform.position, Quaternion.identity);
-                        // Each axis of the effect is scaled by distance × 0.7071 (1/√2). That way
-                        // the (1,1) direction gives a length matching the travelled distance.
-                        blinkyEffect.transform.localScale = direction * bypass.distance * 0.7071f;
+                        // Scaled along the direction, the effect's length matches the travelled distance.
+                        blinkyEffect.transform.localScale = direction * bypass.distance;
                         blinkyEffect.SetActive(true);
                         rb.MovePosition(transform.position + (Vector3)(direction) * bypass.distance);
                     }
