@@ -255,17 +255,10 @@ namespace UnityEngine
                     float[] pushes = { smax.y - bmin.y, smin.y - bmax.y, smax.x - bmin.x, smin.x - bmax.x };
                     if (pushes[0] <= 1e-4f || pushes[1] >= -1e-4f || pushes[2] <= 1e-4f || pushes[3] >= -1e-4f) continue;
                     float push = pushes.OrderBy(Mathf.Abs).First();
+                    bool vertical = push == pushes[0] || push == pushes[1];
                     Vector2 v = body.velocity;
-                    if (push == pushes[0] || push == pushes[1])
-                    {
-                        body.transform.position += new Vector3(0, push, 0);
-                        if (push * v.y < 0) body.velocity = new Vector2(v.x, 0);
-                    }
-                    else
-                    {
-                        body.transform.position += new Vector3(push, 0, 0);
-                        if (push * v.x < 0) body.velocity = new Vector2(0, v.y);
-                    }
+                    body.transform.position += vertical ? new Vector3(0, push, 0) : new Vector3(push, 0, 0);
+                    if (push * (vertical ? v.y : v.x) < 0) body.velocity = vertical ? new Vector2(v.x, 0) : new Vector2(0, v.y);
                     hits.Add(s);
                 }
             }

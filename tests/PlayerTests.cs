@@ -9,10 +9,10 @@ public class PlayerTests : PlayerTest
 {
     static void Hold(string key) { EngineHost.Hold("<Keyboard>/" + key); }
     static void Release(string key) { EngineHost.Release("<Keyboard>/" + key); }
-    static void Tap(string key, int frames = 1)
+    static void Tap(string key)
     {
         Hold(key);
-        EngineHost.Frames(frames);
+        EngineHost.Frame();
         Release(key);
         EngineHost.Frame();
     }
