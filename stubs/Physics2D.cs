@@ -232,7 +232,12 @@ namespace UnityEngine
             var hits = new HashSet<Collider2D>();
             // Velocity into a contact is zeroed.
             if (Sweep(body, own, solids, true, v.x * dt, hits)) body.velocity = new Vector2(0, body.velocity.y);
-            if (Sweep(body, own, solids, false, v.y * dt, hits)) body.velocity = new Vector2(body.velocity.x, 0);
+            if (Sweep(body, own, solids, false, v.y * dt, hits))
+            {
+                // Resting on a solid, Unity's default friction (0.4) slows the slide for the next step.
+                float slow = v.y < 0 ? 0.4f * -gravity.y * body.gravityScale * dt : 0;
+                body.velocity = new Vector2(Mathf.MoveTowards(body.velocity.x, 0, slow), 0);
+            }
             foreach (Collider2D hit in hits.Where(h => !body.contacts.Contains(h)).ToList())
             {
                 var collision = new Collision2D { collider = hit, otherCollider = own[0] };
