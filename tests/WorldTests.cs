@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Dir = CombatData.AttackDirection;
 
-public class WorldTests : EngineTest
+public class WorldTests : PlayerTest
 {
     static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0)
     {
@@ -261,7 +262,7 @@ public class WorldTests : EngineTest
         AudioClip drums = AudioClip.Create("drums", 44100 * 4, 1, 44100, false);
         EngineHost.AddScene("Arena", () =>
         {
-            DummyPlayer(-10);
+            PlayerScene.Build(-10);
             GameObject arena = Obj("Arena", null, 0, 1);
             arena.AddComponent<BoxCollider2D>().size = new Vector2(8, 4);
             arena.GetComponent<BoxCollider2D>().isTrigger = true;
@@ -308,49 +309,44 @@ public class WorldTests : EngineTest
         Assert.True(GameObject.Find("GateL").GetComponent<Animator>().GetBool("open"));
     }
 
-    static Transform DummyPlayer(float x)
-    {
-        GameObject floor = Obj("Floor", null, 0, -0.5f);
-        floor.layer = LayerMask.NameToLayer("Map");
-        floor.AddComponent<BoxCollider2D>().size = new Vector2(60, 1);
-        GameObject p = Obj("Player", null, x, 1);
-        p.tag = "Player";
-        p.layer = LayerMask.NameToLayer("Player");
-        p.AddComponent<BoxCollider2D>();
-        p.AddComponent<Rigidbody2D>();
-        p.AddComponent<PlayerControllerPrototype>();
-        return p.transform;
-    }
-
     static readonly string[] crabStates = { "BigCrab_Idle", "BigCrab_Walk", "BigCrab_Turn", "BigCrab_Attack", "BigCrab_Attack_Shock", "BigCrab_Dig", "BigCrab_Jump", "BigCrab_Death", "BigCrab_Dead" };
 
     [Fact]
     public void J26_CrabBossTurnsWalksJumpsAttacksAndDies()
     {
         Random.InitState(5);
-        Transform player = DummyPlayer(-8);
+        Transform player = PlayerScene.Build(-8, true).transform;
+        GameManager.instance.data.maxHP = 30;
         Transform templates = Templates();
         GameObject wave = Obj("Shockwave", templates);
-        wave.AddComponent<BoxCollider2D>().isTrigger = true;
-        wave.AddComponent<DamagingCollider>();
-        wave.AddComponent<Shockwave>();
         GameObject rock = Obj("Rock", templates);
-        rock.AddComponent<BoxCollider2D>().isTrigger = true;
-        rock.AddComponent<DamagingCollider>();
+        foreach (GameObject hurts in new[] { wave, rock })
+        {
+            hurts.AddComponent<BoxCollider2D>().isTrigger = true;
+            hurts.AddComponent<DamagingCollider>();
+        }
+        wave.AddComponent<Shockwave>();
         rock.AddComponent<Projectile>();
         GameObject crab = Obj("Crab", null, 0, 1);
-        crab.layer = LayerMask.NameToLayer("Enemy");
+        crab.layer = PlayerScene.Layer("Enemy");
         crab.AddComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeRotation;
         crab.AddComponent<BoxCollider2D>().size = new Vector2(3, 2);
         Enemy enemy = crab.AddComponent<Enemy>();
         Set(enemy, "maxHP", 6);
         DamagingCollider claws = crab.AddComponent<DamagingCollider>();
+        AudioSource voice = crab.AddComponent<AudioSource>();
+        ProtocrabBossSounds sounds = crab.AddComponent<ProtocrabBossSounds>();
+        AudioClip[] rolls = { AudioClip.Create("roll1", 441, 1, 44100, false), AudioClip.Create("roll2", 441, 1, 44100, false) };
+        Set(sounds, "rollClips", rolls);
+        Set(sounds, "dieClip", AudioClip.Create("die", 441, 1, 44100, false));
+        sounds.source = voice;
         GameObject body = Obj("Body", crab.transform);
         Animator anim = body.AddComponent<Animator>();
-        foreach (string state in crabStates)
+        // The controller: every clip ends in an empty state whose entry asks the crab what next.
+        foreach (string clip in crabStates)
         {
-            float length = state == "BigCrab_Turn" ? 0.3f : state == "BigCrab_Death" ? 1 : 0.6f;
-            EngineHost.AddAnimatorState(anim, state, length, state == "BigCrab_Dead" ? null : "Next", ScriptableObject.CreateInstance<AnimStateExitMessage>());
+            float length = clip == "BigCrab_Turn" ? 0.3f : clip == "BigCrab_Death" ? 1 : 0.6f;
+            EngineHost.AddAnimatorState(anim, clip, length, clip == "BigCrab_Dead" ? null : "Next", ScriptableObject.CreateInstance<AnimStateExitMessage>());
         }
         EngineHost.AddAnimatorState(anim, "Next", 1, null, ScriptableObject.CreateInstance<AnimStateEnterMessage>());
         GameObject relic = Obj("Relic", null, 2, 1);
@@ -359,29 +355,48 @@ public class WorldTests : EngineTest
         boss.itemDrop = relic;
         Set(boss, "groundOffset", new Vector2(0, -1.2f));
         Set(boss, "groundSize", new Vector2(1, 0.5f));
-        Set(boss, "groundLayer", (LayerMask)LayerMask.GetMask("Map"));
+        Set(boss, "groundLayer", PlayerScene.Mask("Map"));
         Set(boss, "shockwave", wave);
         Set(boss, "shockPoint", new Vector2(1.5f, -0.8f));
         Set(boss, "projectile", rock);
         Set(boss, "projectilePoint", new Vector2(1, 1));
+        System.Func<string> state = () => crabStates.FirstOrDefault(n => anim.GetCurrentAnimatorStateInfo(0).IsName(n));
 
-        var seen = new System.Collections.Generic.List<string>();
-        Shockwave sentWave = null;
+        var seen = new HashSet<string>();
+        Shockwave sent = null;
         Projectile thrown = null;
-        for (int i = 0; i < 3000 && (sentWave == null || thrown == null); i++)
+        float waveX = 0;
+        for (int i = 0; i < 1500 && (sent == null || thrown == null); i++)
         {
             EngineHost.Frame();
-            string now = crabStates.FirstOrDefault(s => anim.GetCurrentAnimatorStateInfo(0).IsName(s)) ?? "?";
-            if (seen.Count == 0 || seen[seen.Count - 1] != now) seen.Add(now + "@" + i + " x=" + crab.transform.position.x.ToString("0.0") + " y=" + crab.transform.position.y.ToString("0.0"));
-            if (sentWave == null && (sentWave = Object.FindObjectOfType<Shockwave>()) != null)
+            seen.Add(state());
+            if (sent == null && (sent = Object.FindObjectOfType<Shockwave>()) != null)
             {
-                Assert.Equal(boss.facingRight, sentWave.goingRight);
+                Assert.Equal(boss.facingRight, sent.goingRight);
+                waveX = sent.transform.position.x;
+                Assert.Equal(crab.transform.position.x + (boss.facingRight ? 1.5f : -1.5f), waveX, 3);
             }
             if (thrown == null && (thrown = Object.FindObjectOfType<Projectile>()) != null)
             {
                 Assert.True(thrown.velocity == ((Vector2)(player.position - thrown.transform.position)).normalized);
             }
         }
-        System.Console.WriteLine(string.Join("\n", seen));
+        Assert.Subset(seen, new HashSet<string>(crabStates.Take(7)));
+        Assert.True(sent != null && thrown != null);
+        EngineHost.Frames(5);
+        Assert.Equal(sent.goingRight ? 1f : -1f, System.Math.Sign(sent.transform.position.x - waveX));
+
+        CombatData.DamageEntity(crab, Dir.Right, 6);
+        EngineHost.Frame();
+        Assert.Equal("BigCrab_Death", state());
+        Assert.True(claws.enabled && !relic.activeSelf);
+        EngineHost.Frames(60);
+        Assert.Equal("BigCrab_Dead", state());
+        Assert.False(claws.enabled);
+        Assert.True(relic.activeSelf);
+        sounds.PlayRoll();
+        sounds.PlayDie();
+        Assert.Contains(EngineHost.PlayedSounds[EngineHost.PlayedSounds.Count - 2].Value, rolls);
+        Assert.Equal("die", EngineHost.PlayedSounds.Last().Value.name);
     }
 }
