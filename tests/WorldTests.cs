@@ -370,14 +370,17 @@ public class WorldTests : PlayerTest
         {
             EngineHost.Frame();
             seen.Add(state());
+            // Each is sent as its attack clip ends, when the crab goes back to idle.
             if (sent == null && (sent = Object.FindObjectOfType<Shockwave>()) != null)
             {
+                Assert.Equal("BigCrab_Idle", state());
                 Assert.Equal(boss.facingRight, sent.goingRight);
                 waveX = sent.transform.position.x;
                 Assert.Equal(crab.transform.position.x + (boss.facingRight ? 1.5f : -1.5f), waveX, 3);
             }
             if (thrown == null && (thrown = Object.FindObjectOfType<Projectile>()) != null)
             {
+                Assert.Equal("BigCrab_Idle", state());
                 Assert.True(thrown.velocity == ((Vector2)(player.position - thrown.transform.position)).normalized);
             }
         }
@@ -392,6 +395,7 @@ public class WorldTests : PlayerTest
         Assert.True(claws.enabled && !relic.activeSelf);
         EngineHost.Frames(60);
         Assert.Equal("BigCrab_Dead", state());
+        Assert.True(crab.GetComponent<Rigidbody2D>().velocity == Vector2.zero); // friction ended the slide of its last jump
         Assert.False(claws.enabled);
         Assert.True(relic.activeSelf);
         sounds.PlayRoll();
