@@ -69,8 +69,9 @@ namespace UnityEngine
         [SerializeField] RigidbodyConstraints2D constraintsValue;
         internal Vector2? moveTarget;
         internal readonly HashSet<Collider2D> contacts = new HashSet<Collider2D>();
+        internal bool velocitySet;
 
-        public Vector2 velocity { get { return velocityValue; } set { velocityValue = value; } }
+        public Vector2 velocity { get { return velocityValue; } set { velocityValue = value; velocitySet = true; } }
         public float gravityScale { get { return gravity; } set { gravity = value; } }
         public float mass { get { return massValue; } set { massValue = value; } }
         public RigidbodyConstraints2D constraints { get { return constraintsValue; } set { constraintsValue = value; } }
@@ -204,13 +205,18 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider2D> all = Colliders(~0).ToList();
-            foreach (Rigidbody2D body in Engine.FindObjects(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList()) Move(body, all);
+            foreach (Rigidbody2D body in Engine.FindObjects(typeof(Rigidbody2D)).Cast<Rigidbody2D>().ToList())
+            {
+                Move(body, all);
+                body.velocitySet = false;
+            }
             Triggers(all);
         }
 
         static void Move(Rigidbody2D body, List<Collider2D> all)
         {
             float dt = Time.fixedDeltaTime;
+            bool driven = body.velocitySet;
             if (body.moveTarget.HasValue)
             {
                 body.position = body.moveTarget.Value;
@@ -235,8 +241,9 @@ namespace UnityEngine
             if (Sweep(body, own, solids, true, v.x * dt, hits)) body.velocity = new Vector2(0, body.velocity.y);
             if (Sweep(body, own, solids, false, v.y * dt, hits))
             {
-                // Resting on a solid, Unity's default friction (0.4) slows the slide for the next step.
-                float slow = v.y < 0 ? 0.4f * -gravity.y * body.gravityScale * dt : 0;
+                // Resting on a solid, Unity's default friction (0.4) slows the slide for the next
+                // step, unless a script set the velocity for this one (as a controller does each step).
+                float slow = v.y < 0 && !driven ? 0.4f * -gravity.y * body.gravityScale * dt : 0;
                 body.velocity = new Vector2(Mathf.MoveTowards(body.velocity.x, 0, slow), 0);
             }
             foreach (Collider2D hit in hits.Where(h => !body.contacts.Contains(h)).ToList())
