@@ -51,10 +51,12 @@ namespace UnityEngine
         public void SetTrigger(string name) { bools[name] = true; }
         public void ResetTrigger(string name) { bools[name] = false; }
 
-        public void Play(string stateName) { Play(stateName, -1, 0); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0); }
+        // Without a time, a state that is already playing goes on rather than restarting.
+        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
+            if (float.IsNegativeInfinity(normalizedTime) && current != null && current.name == stateName) return;
             State next = states.FirstOrDefault(s => s.name == stateName) ?? new State { name = stateName };
             Enter(next, float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime);
         }
