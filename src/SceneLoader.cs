@@ -32,8 +32,8 @@ public class SceneLoader : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.5f);
         littleLoadIcon.SetBool("visible", true);
         // Unity's async progress normally reaches 1 only once the scene is activated, which
-        // replaces this scene, so code after the loop may not run; timeScale is also reset by the
-        // fade object in that case only if it survives the load.
+        // replaces this scene, so code after the loop may not run; the fade object, which
+        // survives the load, resets timeScale once the target scene is active.
         while (operation.progress < 1)
         {
             loadBar.fillAmount = operation.progress;
@@ -103,6 +103,8 @@ public class SceneLoader : MonoBehaviour
             // Scene names compare case-insensitively, so the wait ends only when the requested
             // scene becomes active, not the loading scene.
             yield return new WaitUntil(() => SceneManager.GetActiveScene().name.ToLower() == sceneName.ToLower());
+            // The loading scene froze time and is gone before its own reset could run.
+            Time.timeScale = 1;
             yield return new WaitForEndOfFrame();
             timer = Time.realtimeSinceStartup + fadeTime;
             while (Time.realtimeSinceStartup < timer)

@@ -291,7 +291,6 @@ namespace UnityEngine
             if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.waitTime;
             if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is Coroutine other) return other.done;
-            if (w is AsyncOperation op) return op.isDone;
             return Time.frameCount > co.waitFrame;
         }
 
@@ -361,18 +360,23 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
             StepCoroutines(Phase.EndOfFrame);
-            foreach (var entry in destroyQueue.ToArray())
-            {
-                if (entry.Value > Time.time) continue;
-                destroyQueue.Remove(entry);
-                DestroyNow(entry.Key);
-            }
+            FlushDestroys();
             if (pendingAsync != null) pendingAsync.Advance();
             if (pendingLoad >= 0)
             {
                 int index = pendingLoad;
                 pendingLoad = -1;
                 LoadNow(index);
+            }
+        }
+
+        static void FlushDestroys()
+        {
+            foreach (var entry in destroyQueue.ToArray())
+            {
+                if (entry.Value > Time.time) continue;
+                destroyQueue.Remove(entry);
+                DestroyNow(entry.Key);
             }
         }
 
@@ -388,12 +392,14 @@ namespace UnityEngine
 
         internal static void LoadNow(int index)
         {
+            // The old scenes count as unloaded (scene.isLoaded false) while their objects go.
             SceneData old = activeScene;
-            foreach (SceneData s in loadedScenes.ToArray())
+            SceneData[] unloading = loadedScenes.ToArray();
+            loadedScenes.Clear();
+            foreach (SceneData s in unloading)
             {
                 foreach (GameObject g in s.roots.ToArray()) DestroyNow(g);
             }
-            loadedScenes.Clear();
             SceneData scene = new SceneData { name = buildSettings[index].Key, buildIndex = index };
             loadedScenes.Add(scene);
             activeScene = scene;
@@ -407,6 +413,8 @@ namespace UnityEngine
                 buildingScene = null;
             }
             foreach (GameObject root in scene.roots.ToArray()) ActivateTree(root);
+            // Objects destroyed in Awake (a second singleton) are gone before anything starts.
+            FlushDestroys();
             SceneManager.RaiseLoaded(new Scene(old), new Scene(scene));
         }
     }
@@ -468,10 +476,8 @@ namespace UnityEngine
     {
         internal int sceneIndex;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
 
-        // Progress rises over a few frames; then the scene replaces the old one at once.
+        // Progress rises over a few frames to 0.9; then the scene replaces the old one at once.
         internal void Advance()
         {
             if (progress < 0.9f)
@@ -479,11 +485,9 @@ namespace UnityEngine
                 progress = Mathf.Min(0.9f, progress + 0.3f);
                 return;
             }
-            if (!allowSceneActivation) return;
             Engine.pendingAsync = null;
-            Engine.LoadNow(sceneIndex);
             progress = 1;
-            isDone = true;
+            Engine.LoadNow(sceneIndex);
         }
     }
 }
