@@ -25,18 +25,20 @@ public class DestroyPermanent : MonoBehaviour
     }
 
     public void SceneChange(Scene current, Scene next) {
-        // A destruction recorded during this scene is cleared at the next scene change.
+        // A record made by unloading the scene is cleared at the scene change, once.
         if(savedNow && GameManager.instance.data.genericSaveBool.Contains(uniqueName)) {
             GameManager.instance.data.genericSaveBool.Remove(uniqueName);
+            savedNow = false;
         }
     }
 
     void OnDestroy() {
         print("RAW SAUCE");
-        // Any destruction records the key, including unloading when the scene changes.
+        // Any destruction records the key, including unloading when the scene changes; only
+        // the unloading one (its scene no longer loaded) is marked to be cleared.
         if(!GameManager.instance.data.genericSaveBool.Contains(uniqueName)) {
             print("NO KETCHUP");
-            savedNow = true;
+            savedNow = !gameObject.scene.isLoaded;
             GameManager.instance.data.genericSaveBool.Add(uniqueName);
         }
     }

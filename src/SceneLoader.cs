@@ -100,6 +100,9 @@ public class SceneLoader : MonoBehaviour
             }
 
             SceneLoader.LoadSceneThroughLoadScreen(sceneName);
+            // The loading scene replaces this one at the end of the frame; waiting it out keeps a
+            // reload of the current scene from ending the wait below at once.
+            yield return null;
             // Scene names compare case-insensitively, so the wait ends only when the requested
             // scene becomes active, not the loading scene.
             yield return new WaitUntil(() => SceneManager.GetActiveScene().name.ToLower() == sceneName.ToLower());
