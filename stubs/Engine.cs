@@ -486,12 +486,13 @@ namespace UnityEngine
         internal int sceneIndex;
         public float progress { get; internal set; }
 
-        // Progress rises over a few frames to 0.9; then the scene replaces the old one at once.
+        // Progress rises to 0.9 over 30 frames, as a real load takes a moment; then the scene
+        // replaces the old one at once.
         internal void Advance()
         {
             if (progress < 0.9f)
             {
-                progress = Mathf.Min(0.9f, progress + 0.3f);
+                progress = Mathf.Min(0.9f, progress + 0.03f);
                 return;
             }
             Engine.pendingAsync = null;

@@ -15,6 +15,8 @@ using Object = UnityEngine.Object;
 public class SceneTests : PlayerTest
 {
     readonly List<string> visited = new List<string>();
+    Image bar;
+    Animator icon;
 
     public SceneTests() { Boot(); }
 
@@ -24,8 +26,8 @@ public class SceneTests : PlayerTest
         EngineHost.AddScene("LoadingScene", () =>
         {
             SceneLoader loader = new GameObject("Loader").AddComponent<SceneLoader>();
-            Set(loader, "loadBar", new GameObject("Bar").AddComponent<Image>());
-            Set(loader, "littleLoadIcon", new GameObject("Icon").AddComponent<Animator>());
+            Set(loader, "loadBar", bar = new GameObject("Bar").AddComponent<Image>());
+            Set(loader, "littleLoadIcon", icon = new GameObject("Icon").AddComponent<Animator>());
         });
     }
 
@@ -95,6 +97,7 @@ public class SceneTests : PlayerTest
         EngineHost.Hold("<Keyboard>/d");
         Until(() => player.pState.transitioning);
         EngineHost.Release("<Keyboard>/d");
+        Until(() => Active == "LoadingScene" && icon.GetBool("visible") && bar.fillAmount > 0.5f);
         Until(() => Active == "Level2" && !player.pState.transitioning);
         EngineHost.Frame();
         Assert.Equal(new[] { "Level1", "LoadingScene", "Level2" }, visited);

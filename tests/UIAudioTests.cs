@@ -181,7 +181,7 @@ public class UIAudioTests : EngineTest
 
         p.currencyAmount = 7;
         menu.ReturnToMenu();
-        EngineHost.Frames(40);
+        EngineHost.Frames(80);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Contains("\"currency\":7", File.ReadAllText(Path.Combine(saveFolder, "save.json")));
         Assert.True(PlayerControllerPrototype.protoPlayer == null && UIManagerPrototype.UIManInstance == null);
