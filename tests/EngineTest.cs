@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,17 +27,5 @@ public abstract class EngineTest : IDisposable
         Directory.Delete(saveFolder, true);
     }
 
-    protected static T Set<T>(T target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return target;
-            }
-        }
-        throw new ArgumentException(target.GetType().Name + " has no field " + field);
-    }
+    protected static T Set<T>(T target, string field, object value) { return PlayerScene.Set(target, field, value); }
 }
