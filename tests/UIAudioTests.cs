@@ -13,7 +13,7 @@ using UnityEngine.Video;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class UIAudioTests : EngineTest
+public class UIAudioTests : PlayerTest
 {
     // Builds the scene through the build settings, then steps the frame that starts it.
     static void Load(string name, Action build)
@@ -54,47 +54,21 @@ public class UIAudioTests : EngineTest
         return c;
     }
 
-    // Trigger messages as the physics sends them when the collider starts or stops overlapping.
-    static void Trigger(Component target, string message, Collider2D other)
+    // Holds a key for the frames given or until done(), then lets it go.
+    static void Hold(string key, int frames, Func<bool> done = null)
     {
-        target.GetType().GetMethod(message, Any).Invoke(target, new object[] { other });
-    }
-
-    // The player as a level holds it, with the main camera following it in a zone.
-    static PlayerControllerPrototype Player()
-    {
-        Camera cam = Add<Camera>("Main Camera");
-        cam.tag = "MainCamera";
-        cam.gameObject.AddComponent<CameraController>().camzone = Add<CameraZone>("Zone");
-        GameObject g = new GameObject("Player", typeof(Rigidbody2D), typeof(BoxCollider2D));
-        g.tag = "Player";
-        PlayerControllerPrototype p = g.AddComponent<PlayerControllerPrototype>();
-        p.pState = g.AddComponent<PlayerStatesPrototype>();
-        p.input = g.AddComponent<PlayerInputReader>();
-        p.spriteRenderer = g.AddComponent<SpriteRenderer>();
-        return p;
-    }
-
-    // The HUD: a ten-point health bar and one pip per charge point.
-    static UIManagerPrototype Hud()
-    {
-        UIManagerPrototype hud = Add<UIManagerPrototype>("HUD");
-        Slider bar = Add<Slider>("Health", hud.transform);
-        bar.maxValue = 10;
-        Set(hud, "healthBar", bar);
-        Transform pips = Child("Charge", hud.transform).transform;
-        for (int i = 0; i < 10; i++) Add<Animator>("Pip", pips);
-        Set(hud, "chargeHolder", pips);
-        Wire(hud).collectSoundSource.clip = Clip("collect");
-        return hud;
+        EngineHost.Hold("<Keyboard>/" + key);
+        for (int i = 0; i < frames && done?.Invoke() != true; i++) EngineHost.Frame();
+        EngineHost.Release("<Keyboard>/" + key);
     }
 
     [Fact]
     public void J32_HudShowsPlayerStateNotesAndFiresTriggers()
     {
         PlayerControllerPrototype p = null;
-        UIManagerPrototype hud = null;
-        Load("Level", () => { p = Player(); hud = Hud(); });
+        Load("Level", () => p = PlayerScene.Build(0, true));
+        UIManagerPrototype hud = Wire(UIManagerPrototype.UIManInstance);
+        hud.collectSoundSource.clip = Clip("collect");
         p.health = 7;
         p.charge = 3;
         p.currencyAmount = 5;
@@ -136,7 +110,6 @@ public class UIAudioTests : EngineTest
         UIScreen pause = null, settings = null;
         CanvasRenderer backdrop = null;
         UISelectionTracker tracker = null;
-        PlayerControllerPrototype p = null;
         UIScreen NewScreen(string name, UIScreen parent)
         {
             UIScreen s = Add<UIScreen>(name);
@@ -156,30 +129,28 @@ public class UIAudioTests : EngineTest
             Set(menu, "background", backdrop = Add<Image>("Backdrop").GetComponent<CanvasRenderer>());
             pause.firstSelected.transform.position = new Vector3(3, 4, 0);
             tracker = Add<UISelectionTracker>("Selection");
-            p = Player();
-            Hud();
+            PlayerScene.Build(0, true);
         });
-        void PressPause() { EngineHost.Hold("<Keyboard>/escape"); EngineHost.Frame(); EngineHost.Release("<Keyboard>/escape"); }
         EngineHost.Frames(40);
-        PressPause();
+        Hold("escape", 1);
         EngineHost.Frames(30);
         Assert.True(Time.timeScale == 0 && pause.content.activeSelf && backdrop.GetAlpha() > 0.5f);
         Assert.Same(pause.firstSelected, EventSystem.current.currentSelectedGameObject);
         Assert.True(new Vector3(3, 4, 0) == tracker.transform.position);
 
         settings.UIParentActivateThis();
-        PressPause();
+        Hold("escape", 1);
         EngineHost.Frames(60);
         Assert.True(menu.paused && settings.content.activeSelf && !pause.content.activeSelf);
         settings.UIReturnToParent();
         EngineHost.Frames(60);
-        PressPause();
+        Hold("escape", 1);
         EngineHost.Frames(10);
         Assert.Equal(0f, Time.timeScale);
         EngineHost.Frames(50);
         Assert.True(Time.timeScale == 1 && !menu.paused);
 
-        p.currencyAmount = 7;
+        PlayerControllerPrototype.protoPlayer.currencyAmount = 7;
         menu.ReturnToMenu();
         EngineHost.Frames(40);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -237,7 +208,7 @@ public class UIAudioTests : EngineTest
     public void J35_StartMenuClearsLeftoversAndOpensOneScreenAtATime()
     {
         UIStartMenu menu = null;
-        Load("Level", () => { Player(); Hud(); });
+        Load("Level", () => PlayerScene.Build(0, true));
         Time.timeScale = 0;
         Load("Menu", () =>
         {
@@ -245,7 +216,7 @@ public class UIAudioTests : EngineTest
             foreach (GameObject s in new[] { menu.settingsScreen, menu.quitScreen, menu.achievScreen }) s.SetActive(false);
         });
         EngineHost.Frame();
-        Assert.Empty(Object.FindObjectsOfType<MonoBehaviour>().Where(b => b is PlayerControllerPrototype || b is UIManagerPrototype || b is CameraController));
+        Assert.DoesNotContain(Object.FindObjectsOfType<MonoBehaviour>(), b => b is PlayerControllerPrototype || b is UIManagerPrototype || b is CameraController);
         Assert.True(Time.timeScale == 1 && menu.titleScreen.activeSelf);
         menu.OpenSettingsMenu();
         Assert.True(!menu.titleScreen.activeSelf && menu.settingsScreen.activeSelf);
@@ -341,16 +312,15 @@ public class UIAudioTests : EngineTest
     [Fact]
     public void J39_SceneAudioFadesWithSceneEventsAndTheExtraLayerWithThePlayer()
     {
-        PlayerControllerPrototype p = null;
         AmbiencePlayer music = null;
         AudioSource waves = null, drums = null;
         AmbientMusicExtraLayer layer = null;
         Load("Level", () =>
         {
-            p = Player();
+            PlayerScene.Build();
             music = Wire(Add<AmbiencePlayer>("Ambience"));
             waves = Add<AmbientAudioSource>("Waves").gameObject.AddComponent<AudioSource>();
-            layer = Add<AmbientMusicExtraLayer>("Drums");
+            layer = PlayerScene.Block("Drums", new Vector2(8, 2), new Vector2(6, 4), "Default", true).gameObject.AddComponent<AmbientMusicExtraLayer>();
             drums = layer.gameObject.AddComponent<AudioSource>();
             drums.clip = Clip("drums");
             drums.loop = true;
@@ -364,13 +334,13 @@ public class UIAudioTests : EngineTest
         EngineHost.Frames(50);
         Assert.InRange(waves.volume, 0.4f, 0.6f);
 
-        Collider2D body = p.GetComponent<Collider2D>();
-        Trigger(layer, "OnTriggerEnter2D", body);
+        // The player walks into the layer's trigger and back out of it.
+        Hold("d", 100, () => layer.isPlaying);
         EngineHost.Frames(25);
         Assert.Equal(0.5f, drums.volume, 3);
         Assert.Equal(music.MainPlayer.time % 1, drums.time, 3);
-        Trigger(layer, "OnTriggerExit2D", body);
-        EngineHost.Frames(25);
+        Hold("a", 100, () => !layer.isPlaying);
+        EngineHost.Frames(40);
         Assert.Equal(0f, drums.volume, 3);
     }
 
@@ -385,13 +355,8 @@ public class UIAudioTests : EngineTest
         DoorSoundFX door = null;
         Load("Level", () =>
         {
-            AudioSource Source(string name, AudioClip clip)
-            {
-                AudioSource s = Add<AudioSource>(name);
-                s.playOnAwake = false;
-                s.clip = clip;
-                return s;
-            }
+            AudioSource Source(string name, AudioClip clip) { AudioSource s = Add<AudioSource>(name); s.playOnAwake = false; s.clip = clip; return s; }
+            PlayerScene.Build();
             Set(Add<AudioLoopRandomzier>("Loop"), "source", loop = Source("Loop", Clip("loop", 4)));
             AudioClip hum = Clip("hum");
             hum.SetData(Enumerable.Repeat(0.5f, 8000).ToArray(), 0);
@@ -400,7 +365,7 @@ public class UIAudioTests : EngineTest
             checker.source = Source("Long", AudioClip.Create("long", 10000, 1, 100, false));
             random = Add<AudioSource>("Random").gameObject.AddComponent<RandomAudioClip>();
             random.clips = new[] { Clip("a"), Clip("b") };
-            splash = Wire(Add<PlaySoundOnTriggerEnter>("Splash"));
+            splash = Wire(PlayerScene.Block("Splash", new Vector2(4, 1), new Vector2(2, 2), "Default", true).gameObject.AddComponent<PlaySoundOnTriggerEnter>());
             door = Wire(Add<DoorSoundFX>("Door"));
         });
         checker.source.time = 75.5f;
@@ -408,10 +373,11 @@ public class UIAudioTests : EngineTest
         Assert.InRange(loop.time, 1e-4f, 4f);
         Assert.Equal(new Vector3(2, 2, 2), response.transform.localScale);
         Assert.Equal("1:15.5/1:40", checker.timeInfo);
-        Trigger(splash, "OnTriggerEnter2D", Add<BoxCollider2D>("Player"));
+        Hold("d", 10);
         door.PlayOpen();
         door.PlayClose();
         var played = EngineHost.PlayedSounds;
+        Assert.Equal(4, played.Count);
         Assert.Contains(played[0].Value, random.clips);
         Assert.Contains(played[1].Value, splash.sound);
         Assert.Contains(played[2].Value, Get<AudioClip[]>(door, "openSound"));
@@ -423,48 +389,47 @@ public class UIAudioTests : EngineTest
     {
         PlayerControllerPrototype p = null;
         PlayerAnimator pa = null;
+        Animator anim = null;
         Load("Level", () =>
         {
-            p = Player();
-            GameObject slash = new GameObject("Slash", typeof(HitInstance));
-            slash.SetActive(false);
-            Set(p, "sideSlash", slash);
+            p = PlayerScene.Build();
             pa = Wire(Add<PlayerAnimator>("Sprite", p.transform));
             Set(Set(pa, "pState", p.pState), "controller", p);
+            anim = Get<Animator>(pa, "anim");
+            EngineHost.AddAnimatorState(anim, "Idle", 1, null);
+            EngineHost.AddAnimatorState(anim, "RunStart", 0.2f, null);
         });
-        Rigidbody2D rb = p.GetComponent<Rigidbody2D>();
-        string After(Action change)
+        // Steps frames holding the key for the first held ones; gives the states played in turn.
+        string Keys(string key, int held, int frames)
         {
-            change();
-            EngineHost.Frame();
-            Assert.True(Get<Animator>(pa, "anim").GetCurrentAnimatorStateInfo(0).IsName(pa.currentState));
-            return pa.currentState;
+            string seen = pa.currentState;
+            if (key != null) EngineHost.Hold("<Keyboard>/" + key);
+            for (int i = 0; i < frames; i++)
+            {
+                if (i == held && key != null) EngineHost.Release("<Keyboard>/" + key);
+                EngineHost.Frame();
+                Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName(pa.currentState));
+                if (!seen.EndsWith(pa.currentState)) seen += " " + pa.currentState;
+            }
+            return seen;
         }
-        // Airborne states only: the ground ones need the 2D physics stand-in's casts.
-        Assert.Equal("Jump", After(() => { rb.velocity = new Vector2(0, 20); p.stepsJumped = 1; }));
-        Assert.Equal(Get<AudioClip>(pa, "jumpSound"), EngineHost.PlayedSounds.Last().Value);
-        Assert.Equal("Fall", After(() => { rb.velocity = new Vector2(0, -20); p.stepsJumped = 0; }));
-        Assert.Equal("FallStart", After(() => rb.velocity = Vector2.zero));
-        Assert.Equal("Rest", After(() => p.onBench = true));
-        Assert.Equal("LyingDown", After(() => { p.onBench = false; p.pState.lyingDown = true; }));
-        Assert.Equal("Kneel", After(() => p.pState.lyingDown = false));
-        EngineHost.Frames(20);
-        Assert.Equal("FallStart", pa.currentState);
+        Assert.Equal("Idle RunStart Run Idle", Keys("d", 40, 45));
+        Assert.Equal("Idle Jump FallStart Fall Idle", Keys("space", 15, 60));
+        // Swings alternate while a press follows within the cooldown.
+        Assert.Equal("Idle Attack_Ground_0", Keys("j", 1, 25));
+        Assert.Equal("Attack_Ground_0 Attack_Ground_1 Idle", Keys("j", 1, 60));
+        p.hasDash = true;
+        Assert.Equal("Idle Sprint Dash Sprint Idle", Keys("k", 20, 40));
+        Assert.True(Get<ParticleSystem>(pa, "dashEffect").isPlaying);
+        Assert.Equal("dashSound jumpSound landSound stepSounds", string.Join(" ", EngineHost.PlayedSounds.Select(s => s.Value.name.TrimEnd('0', '1')).Distinct().OrderBy(n => n)));
 
-        // Attack presses set on the frozen reader, one frame each; swings alternate.
-        p.input.DEBUG_FREEZE_INPUT = true;
-        Assert.Equal("Attack_Ground_1", After(() => p.input.attackDowned = true));
-        p.input.attackDowned = false;
-        EngineHost.Frames(24);
-        Assert.Equal("Attack_Ground_0", After(() => p.input.attackDowned = true));
-        p.input.attackDowned = false;
-        p.input.DEBUG_FREEZE_INPUT = false;
-
-        ParticleSystem dust = Get<ParticleSystem>(pa, "dashEffect");
-        dust.Stop();
-        Assert.Equal("Dash", After(() => { p.hasDash = true; p.airDashing = true; }));
-        Assert.True(dust.isPlaying);
-        Assert.Equal(Get<AudioClip>(pa, "dashSound"), EngineHost.PlayedSounds.Last().Value);
+        p.onBench = true;
+        Assert.Equal("Idle Rest", Keys(null, 0, 2));
+        p.onBench = false;
+        p.pState.lyingDown = true;
+        Assert.Equal("Rest LyingDown", Keys(null, 0, 2));
+        p.pState.lyingDown = false;
+        Assert.Equal("LyingDown Kneel Idle", Keys(null, 0, 30));
     }
 
     [Fact]
