@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ExampleTests : EngineTest
+{
+    [Fact]
+    public void J43_ExamplePlaysTypedLinesFromTheMenuIntoTheLevel()
+    {
+        TextReader oldIn = Console.In;
+        TextWriter oldOut = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetIn(new StringReader("start 150\nd 30\nspace 10\nquit\n"));
+        Console.SetOut(output);
+        try
+        {
+            Assert.Equal(0, Program.Main(new[] { saveFolder }));
+        }
+        finally
+        {
+            Console.SetIn(oldIn);
+            Console.SetOut(oldOut);
+        }
+        string[] lines = output.ToString().Split('\n').Where(l => l.StartsWith("scene")).ToArray();
+        Assert.StartsWith("scene Menu", lines[0]);
+        Func<int, float[]> at = i => Regex.Match(lines[i], @"player \((\S+), (\S+)\)").Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value)).ToArray();
+        Assert.StartsWith("scene Level1", lines[1]);
+        Assert.True(at(2)[0] > at(1)[0] + 3, "walked right");
+        Assert.True(at(3)[1] > at(2)[1] + 1, "jumped");
+    }
+}
