@@ -12,7 +12,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool IsName(string name) { return stateName == name; }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -32,28 +31,19 @@ namespace UnityEngine
         }
 
         internal readonly List<State> states = new List<State>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         State current;
         float normalized;
 
-        public float speed { get; set; } = 1;
-
-        public static int StringToHash(string name) { return name.GetHashCode(); }
-
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
-        public void SetInteger(string name, int value) { floats[name] = value; }
-        public int GetInteger(string name) { return (int)GetFloat(name); }
-        // A trigger stays set (GetBool reads it) until reset: no transitions consume it here.
+        // Nothing here reads float parameters (no transitions).
+        public void SetFloat(string name, float value) { }
+        // A trigger stays set (GetBool reads it): no transitions consume it here.
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
 
         // Without a time, a state that is already playing goes on rather than restarting.
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             if (float.IsNegativeInfinity(normalizedTime) && current != null && current.name == stateName) return;
@@ -101,7 +91,7 @@ namespace UnityEngine
                 if (states.Count == 0) return;
                 Enter(states[0], 0);
             }
-            normalized += Time.deltaTime * speed / Mathf.Max(current.length, 0.0001f);
+            normalized += Time.deltaTime / Mathf.Max(current.length, 0.0001f);
             if (normalized >= 1 && current.next != null)
             {
                 State next = states.FirstOrDefault(s => s.name == current.next);

@@ -69,15 +69,10 @@ namespace UnityEngine
         public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
         public bool loop { get { return loopValue; } set { loopValue = value; } }
         public bool playOnAwake { get { return playOnAwakeValue; } set { playOnAwakeValue = value; } }
-        public float pitch { get; set; } = 1;
         public Audio.AudioMixerGroup outputAudioMixerGroup { get { return outputGroup; } set { outputGroup = value; } }
         public bool isPlaying { get { return playing; } }
         public float time { get { return playTime; } set { playTime = clipValue == null ? 0 : Mathf.Clamp(value, 0, clipValue.length); } }
-        public int timeSamples
-        {
-            get { return clipValue == null ? 0 : Mathf.Min((int)(playTime * clipValue.frequency), Math.Max(0, clipValue.samples - 1)); }
-            set { playTime = clipValue == null ? 0 : (float)value / clipValue.frequency; }
-        }
+        public int timeSamples { get { return clipValue == null ? 0 : Mathf.Min((int)(playTime * clipValue.frequency), Math.Max(0, clipValue.samples - 1)); } }
 
         public void Play()
         {
@@ -87,10 +82,7 @@ namespace UnityEngine
             EngineHost.PlayedSounds.Add(new KeyValuePair<AudioSource, AudioClip>(this, clipValue));
         }
         public void Stop() { playing = false; playTime = 0; }
-        public void Pause() { playing = false; }
-        public void UnPause() { if (clipValue != null) playing = true; }
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1); }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
+        public void PlayOneShot(AudioClip oneShot)
         {
             if (oneShot != null) EngineHost.PlayedSounds.Add(new KeyValuePair<AudioSource, AudioClip>(this, oneShot));
         }
@@ -106,23 +98,17 @@ namespace UnityEngine
         internal override void EngineUpdate()
         {
             if (!playing || clipValue == null) return;
-            playTime += Time.deltaTime * pitch;
+            playTime += Time.deltaTime;
             if (playTime < clipValue.length) return;
             if (loopValue && clipValue.length > 0) playTime %= clipValue.length;
             else Stop();
         }
     }
-
-    public class AudioListener : Behaviour { }
 }
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object
-    {
-        internal AudioMixer mixer;
-        public AudioMixer audioMixer { get { return mixer; } }
-    }
+    public class AudioMixerGroup : Object { }
 
     public class AudioMixer : Object
     {
@@ -150,7 +136,7 @@ namespace UnityEngine.Audio
             AudioMixer m = new AudioMixer();
             foreach (string[] parts in File.ReadAllLines(file).Select(l => l.Trim().Split(' ')).Where(p => p.Length >= 2))
             {
-                if (parts[0] == "group") m.groups.Add(new AudioMixerGroup { name = parts[1], mixer = m });
+                if (parts[0] == "group") m.groups.Add(new AudioMixerGroup { name = parts[1] });
                 if (parts[0] == "param") m.parameters[parts[1]] = parts.Length > 2 ? float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) : 0;
             }
             return m;

@@ -12,8 +12,6 @@ namespace UnityEngine
 {
     internal class SceneData
     {
-        static int nextHandle = 1;
-        public readonly int handle = nextHandle++;
         public string name;
         public int buildIndex = -1;
         public readonly List<GameObject> roots = new List<GameObject>();
@@ -91,8 +89,6 @@ namespace UnityEngine
             messageCache[key] = found;
             return found;
         }
-
-        internal static bool HasMessage(Component c, string name) { return FindMessage(c.GetType(), name) != null; }
 
         internal static void SendMessage(Component c, string name, params object[] args)
         {
@@ -216,7 +212,7 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { owner = owner, routine = routine };
+            Coroutine co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy)
             {
@@ -228,12 +224,6 @@ namespace UnityEngine
             coroutines.Add(co);
             Resume(co);
             return co;
-        }
-
-        internal static IEnumerator InvokeLater(MonoBehaviour owner, string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            SendMessage(owner, methodName);
         }
 
         static void Resume(Coroutine co)
@@ -287,7 +277,6 @@ namespace UnityEngine
             if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
             if (phase != Phase.Update) return false;
             if (w is WaitForSeconds) return Time.time >= co.waitTime;
-            if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (w is Coroutine other) return other.done;
             return Time.frameCount > co.waitFrame;
         }
@@ -422,14 +411,12 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int waitFrame;
         internal float waitTime;
         internal bool stopped;
         internal bool done;
-        internal string methodName;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -472,13 +459,6 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction

@@ -20,15 +20,12 @@ namespace UnityEngine.Events
         {
             return listeners.ToArray().Where(d => !(d.Target is Object o) || o);
         }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (Delegate d in Live()) ((UnityAction)d)(); }
     }
 
@@ -36,23 +33,13 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Live()) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Live()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in Live()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
     }
 }

@@ -11,7 +11,7 @@ using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Tab = 9, Escape = 27, Space = 32, Alpha0 = 48, Alpha1 = 49, LeftShift = 304 }
+    public enum KeyCode { Tab = 9, Alpha1 = 49, LeftShift = 304 }
 
     public static class Input
     {

@@ -6,26 +6,18 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
-    public enum ForceMode2D { Force, Impulse }
+    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7 }
 
     public struct RaycastHit2D
     {
         public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
-    public class Collision2D
-    {
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-    }
+    public class Collision2D { }
 
     public class Collider2D : Behaviour
     {
@@ -65,7 +57,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector2 velocityValue;
         [SerializeField] float gravity = 1;
-        [SerializeField] float massValue = 1;
         [SerializeField] RigidbodyConstraints2D constraintsValue;
         internal Vector2? moveTarget;
         internal readonly HashSet<Collider2D> contacts = new HashSet<Collider2D>();
@@ -73,15 +64,10 @@ namespace UnityEngine
 
         public Vector2 velocity { get { return velocityValue; } set { velocityValue = value; velocitySet = true; } }
         public float gravityScale { get { return gravity; } set { gravity = value; } }
-        public float mass { get { return massValue; } set { massValue = value; } }
         public RigidbodyConstraints2D constraints { get { return constraintsValue; } set { constraintsValue = value; } }
-        public Vector2 position { get { return transform.position; } set { transform.position = value; } }
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-        public void AddForce(Vector2 force, ForceMode2D mode)
-        {
-            velocityValue += force / massValue * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1);
-        }
+        // Mass 1: the force over the step.
+        public void AddForce(Vector2 force) { velocityValue += force * Time.fixedDeltaTime; }
 
         // The body goes there in the next physics step.
         public void MovePosition(Vector2 p) { moveTarget = p; }
@@ -90,7 +76,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        static readonly Vector2 gravity = new Vector2(0, -9.81f);
         static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();
         static readonly HashSet<Tuple<Collider2D, Collider2D>> touching = new HashSet<Tuple<Collider2D, Collider2D>>();
 
@@ -106,7 +92,7 @@ namespace UnityEngine
             if (ignore) ignoredLayerPairs.Add(key); else ignoredLayerPairs.Remove(key);
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
             return ignoredLayerPairs.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
         }
@@ -196,7 +182,7 @@ namespace UnityEngine
                 }
                 if (miss) continue;
                 Vector2 centre = origin + dir * enter;
-                hits.Add(new RaycastHit2D { collider = c, distance = enter, normal = normal, point = enter == 0 ? origin : centre - normal * radius });
+                hits.Add(new RaycastHit2D { collider = c, distance = enter, point = enter == 0 ? origin : centre - normal * radius });
             }
             return hits.OrderBy(h => h.distance);
         }
@@ -219,7 +205,7 @@ namespace UnityEngine
             bool driven = body.velocitySet;
             if (body.moveTarget.HasValue)
             {
-                body.position = body.moveTarget.Value;
+                body.transform.position = body.moveTarget.Value;
                 body.moveTarget = null;
                 return;
             }
@@ -248,8 +234,7 @@ namespace UnityEngine
             }
             foreach (Collider2D hit in hits.Where(h => !body.contacts.Contains(h)).ToList())
             {
-                var collision = new Collision2D { collider = hit, otherCollider = own[0] };
-                foreach (Component c in body.gameObject.GetComponents<MonoBehaviour>()) Engine.SendMessage(c, "OnCollisionEnter2D", collision);
+                foreach (Component c in body.gameObject.GetComponents<MonoBehaviour>()) Engine.SendMessage(c, "OnCollisionEnter2D", new Collision2D());
             }
             body.contacts.Clear();
             body.contacts.UnionWith(hits);

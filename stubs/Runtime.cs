@@ -14,19 +14,16 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float fixedTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
 
         internal static void Reset()
         {
-            time = fixedTime = unscaledTime = realtimeSinceStartup = unscaledDeltaTime = scaledDelta = 0;
-            fixedDeltaTime = 0.02f;
+            time = fixedTime = realtimeSinceStartup = unscaledDeltaTime = scaledDelta = 0;
             timeScale = 1;
             frameCount = 0;
         }
@@ -36,7 +33,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = FrameLength;
             scaledDelta = FrameLength * timeScale;
-            unscaledTime += FrameLength;
             realtimeSinceStartup += FrameLength;
             time += scaledDelta;
         }
@@ -45,26 +41,20 @@ namespace UnityEngine
         internal static void EndFixedStep() { inFixedStep = false; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
         static void Send(string message, string stack, LogType type) { Application.RaiseLog(message, stack, type); }
         public static void Log(object message) { Send(message == null ? "Null" : message.ToString(), "", LogType.Log); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Send(message == null ? "Null" : message.ToString(), "", LogType.Warning); }
         public static void LogError(object message) { Send(message == null ? "Null" : message.ToString(), "", LogType.Error); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e)
         {
             Console.Error.WriteLine(e);
             Send(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
         }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Application
@@ -77,8 +67,6 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return dataPath; } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static int targetFrameRate { get; set; } = -1;
         public static void Quit() { quitCalled = true; }
         public static void OpenURL(string url) { openedUrls.Add(url); }
 
@@ -99,11 +87,7 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
@@ -114,9 +98,8 @@ namespace UnityEngine
 
         public static Resolution[] resolutions
         {
-            get { return Enumerable.Range(0, sizes.GetLength(0)).Select(i => new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = 60 }).ToArray(); }
+            get { return Enumerable.Range(0, sizes.GetLength(0)).Select(i => new Resolution { width = sizes[i, 0], height = sizes[i, 1] }).ToArray(); }
         }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
         public static void SetResolution(int w, int h, bool full)
         {
@@ -134,7 +117,6 @@ namespace UnityEngine
         static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         int mask;
 
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int m) { return new LayerMask { mask = m }; }
 
@@ -149,12 +131,6 @@ namespace UnityEngine
                 layers[layerName] = layer;
             }
             return layer;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer < builtIn.Length) return builtIn[layer];
-            return layers.FirstOrDefault(p => p.Value == layer).Key ?? "";
         }
 
         public static int GetMask(params string[] layerNames)
@@ -172,27 +148,21 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0, m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -201,14 +171,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return data == null ? null : data.name; } }
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
-        public int handle { get { return data == null ? 0 : data.handle; } }
         public bool isLoaded { get { return data != null && (Engine.loadedScenes.Contains(data) || data == Engine.DontDestroyScene); } }
-        public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
-        public override bool Equals(object o) { return o is Scene s && s.data == data; }
-        public override int GetHashCode() { return handle; }
     }
 
     public static class SceneManager
@@ -216,13 +179,10 @@ namespace UnityEngine.SceneManagement
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return Engine.loadedScenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return Engine.buildSettings.Count; } }
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
 
         // Loads at the end of the frame: every object not kept by DontDestroyOnLoad goes.
         public static void LoadScene(string sceneName) { Engine.RequestLoad(Engine.SceneIndex(sceneName)); }
-        public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -58,7 +58,7 @@ namespace UnityEngine
 
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Tuple<Vector3, Quaternion> placement)
+        internal static Object Instantiate(Object original, Transform parent, Tuple<Vector3, Quaternion> placement)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -78,14 +78,6 @@ namespace UnityEngine
             Transform t = clone.transform;
             if (parent != null)
             {
-                if (worldPositionStays && placement == null)
-                {
-                    Vector3 p = t.localPos;
-                    Quaternion r = t.localRot;
-                    t.parentTransform = parent;
-                    t.position = p;
-                    t.rotation = r;
-                }
                 t.parentTransform = parent;
                 parent.children.Add(t);
             }
@@ -165,25 +157,13 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            return Write(obj).ToJsonString(new System.Text.Json.JsonSerializerOptions { WriteIndented = prettyPrint });
-        }
+        public static string ToJson(object obj) { return obj == null ? "" : Write(obj).ToJsonString(); }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            object obj = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (JsonNode.Parse(json) is JsonObject node) ReadInto(node, objectToOverwrite);
+            object obj = Activator.CreateInstance(typeof(T), true);
+            if (!string.IsNullOrEmpty(json) && JsonNode.Parse(json) is JsonObject node) ReadInto(node, obj);
+            return (T)obj;
         }
 
         static JsonObject Write(object obj)
@@ -256,7 +236,7 @@ namespace UnityEngine
 
         // Plainest asset forms: <name>.prefab lists one component class per line, a sprite is a
         // .png, an audio clip a .wav, an AudioMixer a .mixer listing its groups and parameters.
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             string key = path + "|" + type.Name;
             if (loaded.TryGetValue(key, out Object cached) && cached) return cached;

@@ -1,13 +1,10 @@
 // Part of the stand-in for Unity: Transform and RectTransform, the hierarchy with local and world
 // position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] internal Vector3 localPos;
         [SerializeField] internal Quaternion localRot = Quaternion.identity;
@@ -24,14 +21,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
-        public Transform Find(string n)
-        {
-            foreach (Transform c in children) if (c.name == n) return c;
-            return null;
-        }
 
         public Vector3 position
         {
@@ -46,8 +35,8 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
 
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -62,23 +51,14 @@ namespace UnityEngine
         }
         public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         static Vector3 Inverse(Vector3 s)
         {
             return new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+        // In the transform's own axes.
+        public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -102,7 +82,6 @@ namespace UnityEngine
             }
             if (go.IsLive && (wasActive != go.activeInHierarchy || !wasLive)) Engine.HierarchyActiveChanged(go, go.activeInHierarchy);
         }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         // AddComponent<RectTransform>() turns the object's Transform into a RectTransform.
         internal static RectTransform ReplaceWithRect(GameObject g)
@@ -122,15 +101,10 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
 
         [SerializeField] Vector2 size = new Vector2(100, 100);
-        [SerializeField] Vector2 pivotValue = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 anchored;
 
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
-        public Vector2 pivot { get { return pivotValue; } set { pivotValue = value; } }
-        public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; localPos = new Vector3(value.x, value.y, localPos.z); } }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Rect rect { get { return new Rect(-size.x * pivotValue.x, -size.y * pivotValue.y, size.x, size.y); } }
+        // Pivot in the centre.
+        public Rect rect { get { return new Rect(-size.x * 0.5f, -size.y * 0.5f, size.x, size.y); } }
         public void SetSizeWithCurrentAnchors(Axis axis, float s)
         {
             if (axis == Axis.Horizontal) size.x = s; else size.y = s;

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
@@ -16,7 +16,7 @@ namespace UnityEngine
         public RenderMode renderMode { get { return mode; } set { mode = value; } }
         public int sortingOrder { get { return order; } set { order = value; } }
         public Camera worldCamera { get { return cam; } set { cam = value; } }
-        public float scaleFactor { get; set; } = 1;
+        public float scaleFactor { get; } = 1;
     }
 
     public class CanvasRenderer : Component
@@ -49,12 +49,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite spriteValue;
         [SerializeField] float fill = 1;
         public Sprite sprite { get { return spriteValue; } set { spriteValue = value; } }
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get; set; }
 
         // The rect takes the sprite's size in pixels.
         public void SetNativeSize()
@@ -76,13 +74,7 @@ namespace UnityEngine.UI
         public virtual string text { get { return textValue; } set { textValue = value; } }
     }
 
-    public class Selectable : UIBehaviour
-    {
-        public void Select()
-        {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-    }
+    public class Selectable : UIBehaviour { }
 
     public class Slider : Selectable
     {
@@ -90,21 +82,17 @@ namespace UnityEngine.UI
 
         [SerializeField] float min;
         [SerializeField] float max = 1;
-        [SerializeField] bool whole;
         [SerializeField] float current;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue { get { return min; } set { min = value; Set(current, false); } }
         public float maxValue { get { return max; } set { max = value; Set(current, false); } }
-        public bool wholeNumbers { get { return whole; } set { whole = value; Set(current, false); } }
         public float value { get { return current; } set { Set(value, true); } }
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
 
-        // Held within min..max (rounded with wholeNumbers); a change raises onValueChanged.
+        // Held within min..max; a change raises onValueChanged.
         void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, min, max);
-            if (whole) v = Mathf.Round(v);
             if (v == current) return;
             current = v;
             if (notify) onValueChanged.Invoke(v);
@@ -114,22 +102,11 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [System.Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
-        [System.Serializable] public class OnChangeEvent : Events.UnityEvent<string> { }
 
         [SerializeField] string textValue = "";
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-        public string text
-        {
-            get { return textValue; }
-            set
-            {
-                if (textValue == (value ?? "")) return;
-                textValue = value ?? "";
-                onValueChanged.Invoke(textValue);
-            }
-        }
+        public string text { get { return textValue; } set { textValue = value ?? ""; } }
     }
 }
 
@@ -139,20 +116,16 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-        internal EventSystem currentInputModule;
-        public GameObject selectedObject { get { return currentInputModule == null ? null : currentInputModule.currentSelectedGameObject; } }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
@@ -161,7 +134,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
-        [SerializeField] GameObject firstSelected;
         GameObject selected;
 
         public static EventSystem current
@@ -173,22 +145,18 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject { get { return firstSelected; } set { firstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return selected; } }
 
-        // Selecting sends OnDeselect to the old object's handlers and OnSelect to the new one's.
+        // Selecting sends OnSelect to the new object's handlers.
         public void SetSelectedGameObject(GameObject selection)
         {
             if (selection == selected) return;
-            var data = new BaseEventData(this);
-            if (selected != null) foreach (IDeselectHandler h in selected.GetComponents<IDeselectHandler>()) h.OnDeselect(data);
             selected = selection;
-            if (selected != null) foreach (ISelectHandler h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
+            if (selected != null) foreach (ISelectHandler h in selected.GetComponents<ISelectHandler>()) h.OnSelect(new BaseEventData(this));
         }
 
         void OnEnable() { systems.Add(this); }
         void OnDisable() { systems.Remove(this); }
-        void Start() { if (selected == null && firstSelected != null) SetSelectedGameObject(firstSelected); }
     }
 }
 
@@ -197,11 +165,9 @@ namespace TMPro
     public class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
         [UnityEngine.SerializeField] string textValue = "";
-        [UnityEngine.SerializeField] float size = 36;
         public string text { get { return textValue; } set { textValue = value ?? ""; } }
-        public float fontSize { get { return size; } set { size = value; } }
-        // A width that grows with the text: half the font size a character.
-        public float renderedWidth { get { return textValue.Length * size * 0.5f; } }
+        // A width that grows with the text: 18 a character (half a 36 point font size).
+        public float renderedWidth { get { return textValue.Length * 18f; } }
         public void ForceMeshUpdate() { }
     }
 
