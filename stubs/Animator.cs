@@ -32,13 +32,14 @@ namespace UnityEngine
 
         internal readonly List<State> states = new List<State>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         State current;
         float normalized;
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        // Nothing here reads float parameters (no transitions).
-        public void SetFloat(string name, float value) { }
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
         // A trigger stays set (GetBool reads it): no transitions consume it here.
         public void SetTrigger(string name) { bools[name] = true; }
 
