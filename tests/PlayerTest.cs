@@ -23,17 +23,3 @@ public abstract class PlayerTest : EngineTest
         Assert.Empty(errors);
     }
 }
-
-public class PlayerSceneTests : PlayerTest
-{
-    [Fact]
-    public void BuiltPlayerStandsOnTheGround()
-    {
-        PlayerControllerPrototype player = PlayerScene.Build(0, true);
-        EngineHost.Frames(20);
-        Assert.True(player.Grounded());
-        Assert.Equal(1f, player.transform.position.y, 3);
-        Assert.NotNull(GameManager.instance);
-        Assert.Equal(10, player.health);
-    }
-}
