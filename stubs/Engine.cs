@@ -30,9 +30,6 @@ namespace UnityEngine
         static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
         static int pendingLoad = -1;
         internal static AsyncOperation pendingAsync;
-        internal static event Action PhysicsStep;
-        internal static event Action AfterUpdate;
-        internal static event Action OnReset;
         enum Phase { Fixed, Update, EndOfFrame }
 
         internal static SceneData SceneForNewObjects { get { return buildingScene ?? activeScene; } }
@@ -53,7 +50,6 @@ namespace UnityEngine
             loadedScenes.Add(activeScene);
             Time.Reset();
             Physics2D.Reset();
-            if (OnReset != null) OnReset();
         }
 
         static IEnumerable<GameObject> AllRoots()
@@ -70,7 +66,6 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindObjects(Type type)
         {
-            if (type == typeof(GameObject)) return LiveObjects().Where(g => g.activeInHierarchy).Cast<Object>();
             return LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
                 .Where(c => type.IsInstanceOfType(c) && Object.Alive(c) && (!(c is Behaviour b) || b.enabled)).Cast<Object>();
         }
@@ -335,7 +330,6 @@ namespace UnityEngine
                 Broadcast("FixedUpdate");
                 foreach (Component c in Updatable()) if (CanUpdate(c)) c.EngineFixedUpdate();
                 Physics2D.Step();
-                if (PhysicsStep != null) PhysicsStep();
                 StepCoroutines(Phase.Fixed);
                 Time.EndFixedStep();
             }
@@ -343,7 +337,6 @@ namespace UnityEngine
             Broadcast("Update");
             StepCoroutines(Phase.Update);
             foreach (Component c in Updatable()) if (CanUpdate(c)) c.EngineUpdate();
-            if (AfterUpdate != null) AfterUpdate();
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
             StepCoroutines(Phase.EndOfFrame);
