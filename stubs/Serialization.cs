@@ -60,6 +60,7 @@ namespace UnityEngine
     {
         internal static Object Instantiate(Object original, Transform parent, Tuple<Vector3, Quaternion> placement)
         {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
             {

@@ -92,6 +92,8 @@ namespace UnityEngine
             foreach (Transform c in old.children) c.parentTransform = rt;
             if (old.parentTransform != null) old.parentTransform.children[old.parentTransform.children.IndexOf(old)] = rt;
             g.components[0] = rt;
+            // The old Transform is gone, as in Unity: it compares equal to null.
+            old.destroyed = true;
             return rt;
         }
     }

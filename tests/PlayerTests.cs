@@ -189,6 +189,8 @@ public class PlayerTests : PlayerTest
     {
         PlayerControllerPrototype p = Level(0, true);
         Enemy enemy = NewEnemy(new Vector2(1.6f, 1));
+        // The HUD's wheel spins for 0.4 s, so the heal ends 20 frames after it starts.
+        EngineHost.AddAnimatorState(UIManagerPrototype.UIManInstance.wheelAnim, "Spin", 0.4f, null);
         p.health = 9;
         p.charge = 9;
         Tap("j");
@@ -197,11 +199,15 @@ public class PlayerTests : PlayerTest
         Assert.Equal(p.maxCharge, p.charge);
         Assert.True(p.rb.velocity.x < 0);
         Assert.True(UIManagerPrototype.UIManInstance.wheelAnim.GetBool("SpinWheel"));
-        EngineHost.Frames(60);
+        EngineHost.Frames(16);
+        Assert.Equal(9, p.health);
+        EngineHost.Frames(4);
         Assert.Equal(10, p.health);
         Assert.Equal(0f, p.charge);
         Assert.True(UIManagerPrototype.UIManInstance.healthAnim.GetBool("heal"));
 
+        // The press is still read during the hit's recoil, so it swings again when the cooldown ends.
+        EngineHost.Frames(30);
         // Up slash; a second press within the cooldown is buffered and swings when it ends.
         Hold("w");
         Tap("j");
@@ -211,7 +217,7 @@ public class PlayerTests : PlayerTest
         Tap("j");
         Assert.True(p.attackBuffered);
         Assert.Equal(0, Slashes());
-        EngineHost.Frames(20);
+        for (int i = 0; i < 20 && p.attackBuffered; i++) EngineHost.Frame();
         Assert.True(!p.attackBuffered && Slashes() == 1);
 
         // A down slash on an enemy below bounces the player up.

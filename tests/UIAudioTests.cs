@@ -319,6 +319,7 @@ public class UIAudioTests : PlayerTest
         {
             PlayerScene.Build();
             music = Wire(Add<AmbiencePlayer>("Ambience"));
+            music.MainPlayer.loop = true;
             waves = Add<AmbientAudioSource>("Waves").gameObject.AddComponent<AudioSource>();
             layer = PlayerScene.Block("Drums", new Vector2(8, 2), new Vector2(6, 4), "Default", true).gameObject.AddComponent<AmbientMusicExtraLayer>();
             drums = layer.gameObject.AddComponent<AudioSource>();
@@ -416,8 +417,12 @@ public class UIAudioTests : PlayerTest
         Assert.Equal("Idle RunStart Run Idle", Keys("d", 40, 45));
         Assert.Equal("Idle Jump FallStart Fall Idle", Keys("space", 15, 60));
         // Swings alternate while a press follows within the cooldown.
-        Assert.Equal("Idle Attack_Ground_0", Keys("j", 1, 25));
-        Assert.Equal("Attack_Ground_0 Attack_Ground_1 Idle", Keys("j", 1, 60));
+        Assert.Equal("Idle Attack_Ground_1", Keys("j", 1, 25));
+        Assert.Equal("Attack_Ground_1 Attack_Ground_0 Idle", Keys("j", 1, 60));
+        // Holding up on the ground swings upward.
+        EngineHost.Hold("<Keyboard>/w");
+        Assert.Equal("Idle Attack_Air_up_0 Idle", Keys("j", 1, 40));
+        EngineHost.Release("<Keyboard>/w");
         p.hasDash = true;
         Assert.Equal("Idle Sprint Dash Sprint Idle", Keys("k", 20, 40));
         Assert.True(Get<ParticleSystem>(pa, "dashEffect").isPlaying);
