@@ -251,6 +251,8 @@ public class PlayerControllerPrototype : MonoBehaviour
         {
             DontDestroyOnLoad(this.gameObject);
             protoPlayer = this;
+            // Here, so the scene that creates the player also runs SceneLoaded.
+            SceneManager.sceneLoaded += SceneLoaded;
         }
         // Creates a GameManager from Resources when none exists, before Start reads
         // GameManager.instance.
@@ -282,7 +284,6 @@ public class PlayerControllerPrototype : MonoBehaviour
         grabity = rb.gravityScale;
         mapLayer = LayerMask.GetMask("Map");
         maxHealth = GameManager.instance != null ? GameManager.instance.data.maxHP : 10;
-        SceneManager.sceneLoaded += SceneLoaded;
 
         // Init runs before health is set, so its resetHealth flag is not needed here.
         Init(false);
@@ -291,6 +292,10 @@ public class PlayerControllerPrototype : MonoBehaviour
             print("No Camera Controller on main camera, or no main camera. And might I add; What the Fuck.");
         }
         health = maxHealth;
+    }
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= SceneLoaded;
     }
 
     void Update()
@@ -338,7 +343,8 @@ public class PlayerControllerPrototype : MonoBehaviour
     {
         specialInvuln = pState.transitioning;
         // Counts fixed steps since the last hit or parry. Invulnerability clears after iFrames
-        // steps. framesI is reset to 0 elsewhere to restart it.
+        // steps. framesI is reset to 0 elsewhere to restart it, and a hit sets it to iFrames to
+        // stop it until its freeze is over.
         if (framesI < iFrames)
         {
             framesI++;
@@ -1586,6 +1592,7 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     private IEnumerator HitStun(bool fromHazard)
     {
+        framesI = iFrames;
         invulnerable = true;
         hitStunned = true;
         TimeMaster.instance.SlowTimeFor(hitstunFreezeTime, 0);

@@ -314,6 +314,26 @@ public class PlayerTests : PlayerTest
         Assert.Equal(new Vector2(3, 1), p.hazardRespawnPoint);
         Assert.Equal(3f, p.transform.position.x, 1);
 
+        // Lava within those i-frames: the protection lasts through its freeze and iFrames steps
+        // after it, so thorns at the respawn point hit only then, and the player moves again.
+        GameObject thorns = PlayerScene.Block("Thorns", new Vector2(3, 1), new Vector2(1, 2), "Default", true).gameObject;
+        thorns.AddComponent<DamagingCollider>();
+        PlayerScene.Block("Lava", new Vector2(4.5f, 1), new Vector2(1, 2), "Default", true).gameObject.AddComponent<Hazard>();
+        Hold("d");
+        for (int i = 0; i < 10 && !p.hitStunned; i++) EngineHost.Frame();
+        Release("d");
+        EngineHost.Frames(50);
+        Assert.Equal(7, p.health);
+        EngineHost.Frames(20);
+        Assert.Equal(6, p.health);
+        Object.Destroy(thorns);
+        EngineHost.Frames(60);
+        float x = p.transform.position.x;
+        Hold("a");
+        EngineHost.Frames(10);
+        Release("a");
+        Assert.True(p.transform.position.x < x - 2);
+
         // At 0 health GameManager.OnPlayerDeath runs once.
         EngineHost.Frames(60);
         p.health = 1;

@@ -77,6 +77,33 @@ public class SceneTests : PlayerTest
         EngineHost.Frames(5);
     }
 
+    // The menu with the GameManager and the Start button; Continue presses it.
+    static void Menu()
+    {
+        EngineHost.AddScene("Menu", () =>
+        {
+            Object.Instantiate(Resources.Load<GameObject>("GameManager"));
+            new GameObject("Buttons").AddComponent<UIFunctions>();
+        });
+    }
+
+    static void Continue()
+    {
+        Start("Menu");
+        Object.FindObjectOfType<UIFunctions>().StartGame();
+    }
+
+    // Quits, and runs the game again on the same save folder with the levels given.
+    void Restart(Action levels)
+    {
+        EngineHost.Reset();
+        EngineHost.PersistentDataPath = saveFolder;
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+        Boot();
+        Menu();
+        levels();
+    }
+
     static string Active { get { return SceneManager.GetActiveScene().name; } }
     static PlayerControllerPrototype Player { get { return PlayerControllerPrototype.protoPlayer; } }
     static GameData Data { get { return GameManager.instance.data; } }
@@ -117,12 +144,13 @@ public class SceneTests : PlayerTest
     [Fact]
     public void J28_DeathReloadsTheBenchSceneAndLeavesACorpseToHit()
     {
-        Level("Level1", 1, p =>
+        Action levels = () => Level("Level1", 1, p =>
         {
             Bench(0);
             Hazard spikes = PlayerScene.Block("Spikes", new Vector2(4, 0.5f), new Vector2(0.2f, 1), "Default", true).gameObject.AddComponent<Hazard>();
             Set(spikes, "damage", 10);
         });
+        levels();
         Start("Level1");
         PlayerControllerPrototype player = Player;
         Press("<Keyboard>/w");
@@ -136,14 +164,21 @@ public class SceneTests : PlayerTest
 
         Until(() => visited.Count(s => s == "Level1") == 2 && player.onBench);
         Assert.Equal(player.maxHealth, player.health);
-        Collider2D corpse = Object.FindObjectsOfType<Collider2D>().Single(c => c.CompareTag("Corpse"));
-        Assert.True(deathPosition == corpse.transform.position);
+        Func<Collider2D> corpse = () => Object.FindObjectsOfType<Collider2D>().Single(c => c.CompareTag("Corpse"));
+        Assert.True(deathPosition == corpse().transform.position);
+
+        // Quit, start again and continue: the player is on the bench and the corpse where it was.
+        Restart(levels);
+        Continue();
+        Until(() => Active == "Level1" && Player != null && Player.onBench);
+        Assert.True(deathPosition == corpse().transform.position);
 
         // Off the bench, a step toward the corpse and a slash at it.
         Press("<Keyboard>/w");
         Press("<Keyboard>/d");
+        Collider2D hit = corpse();
         Press("<Keyboard>/j");
-        Until(() => corpse == null);
+        Until(() => hit == null);
         GameManager.instance.LoadGame();
         Assert.True(string.IsNullOrEmpty(Data.lastDeathScene));
     }
@@ -151,13 +186,8 @@ public class SceneTests : PlayerTest
     [Fact]
     public void J29_StartGameResumesTheSavedBenchOrStartsTheFirstScene()
     {
-        Action scenes = () =>
+        Action levels = () =>
         {
-            EngineHost.AddScene("Menu", () =>
-            {
-                Object.Instantiate(Resources.Load<GameObject>("GameManager"));
-                new GameObject("Buttons").AddComponent<UIFunctions>();
-            });
             Level("Level1", 0, p => { });
             Level("Level2", 5, p =>
             {
@@ -165,9 +195,9 @@ public class SceneTests : PlayerTest
                 Bench(-5);
             });
         };
-        scenes();
-        Start("Menu");
-        Object.FindObjectOfType<UIFunctions>().StartGame();
+        Menu();
+        levels();
+        Continue();
         Until(() => Active == "Level1" && Time.timeScale == 1);
         EngineHost.Frames(20);
         Assert.False(Player.onBench || Player.goingToBench);
@@ -175,13 +205,8 @@ public class SceneTests : PlayerTest
         // A save as sitting on Level2's bench writes it, then the game is started again.
         Data.currentSaveScene = "Level2";
         GameManager.instance.SaveGame();
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = saveFolder;
-        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
-        Boot();
-        scenes();
-        Start("Menu");
-        Object.FindObjectOfType<UIFunctions>().StartGame();
+        Restart(levels);
+        Continue();
         Until(() => Active == "Level2" && Player != null && Player.onBench);
         // Seated within reach (0.1) of the bench's sit spot.
         Assert.InRange(((Vector2)Player.transform.position - new Vector2(-5, 1)).magnitude, 0f, 0.1f);
