@@ -22,6 +22,16 @@ public static class Levels
         return go;
     }
 
+    // A menu screen with its content and the entry first selected in it.
+    static UIScreen NewScreen(Transform parent, string name, UIScreen parentMenu)
+    {
+        UIScreen screen = Child(parent, name).AddComponent<UIScreen>();
+        screen.content = Child(screen.transform, name + "Content");
+        screen.firstSelected = Child(screen.content.transform, "First").AddComponent<Image>().gameObject;
+        screen.parentMenu = parentMenu;
+        return screen;
+    }
+
     // Camera, EventSystem, the start menu with its screens and Start button, the GameManager.
     public static void Menu()
     {
@@ -54,10 +64,18 @@ public static class Levels
         go.SetActive(true);
     }
 
-    // A small level: ground, a wall at each end, the player's set, a bench, a collectable, an enemy.
+    // A small level: ground, a wall at each end, the player's set, the pause menu, a bench, a
+    // collectable, an enemy.
     public static void Level1()
     {
         PlayerScene.Build(-10, true);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        GameObject pause = new GameObject("PauseMenu");
+        pause.SetActive(false);
+        UIPauseMenu menu = pause.AddComponent<UIPauseMenu>();
+        PlayerScene.Set(menu, "pauseScreen", NewScreen(pause.transform, "Pause", NewScreen(pause.transform, "Game", null)));
+        PlayerScene.Set(menu, "background", Child(pause.transform, "Backdrop").AddComponent<Image>().GetComponent<CanvasRenderer>());
+        pause.SetActive(true);
         PlayerScene.Block("WallLeft", new Vector2(-30, 5), new Vector2(1, 10));
         PlayerScene.Block("WallRight", new Vector2(30, 5), new Vector2(1, 10));
 

@@ -86,6 +86,8 @@ public static class Program
             text += string.Format(" | player ({0:0.00}, {1:0.00}) health {2}/{3} charge {4} currency {5} | on bench {6}",
                 p.x, p.y, player.health, player.maxHealth, player.charge, player.currencyAmount, player.onBench);
         }
+        UIPauseMenu pause = UnityEngine.Object.FindObjectOfType<UIPauseMenu>();
+        if (pause != null && pause.paused) text += " | paused";
         if (GameManager.instance != null)
         {
             text += " | items [" + string.Join(", ", GameManager.instance.data.itemsCollected) + "]";
