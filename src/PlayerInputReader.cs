@@ -74,8 +74,8 @@ public class PlayerInputReader : MonoBehaviour
         interactHeld = controls.Overworld.MovementVector.ReadValue<Vector2>().y >= 0.9;
         interact = !interactHeldLastFrame && interactHeld;
         // Interact keeps updating while new input is refused; the other flags keep their last
-        // values.
-        if (!acceptNewInput) return;
+        // values, but an attack press counts only on its own step.
+        if (!acceptNewInput) { attackDowned = false; return; }
 
         var overworldActions = controls.Overworld;
         movementAxis = overworldActions.MovementVector.ReadValue<Vector2>();

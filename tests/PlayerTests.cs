@@ -206,8 +206,9 @@ public class PlayerTests : PlayerTest
         Assert.Equal(0f, p.charge);
         Assert.True(UIManagerPrototype.UIManInstance.healthAnim.GetBool("heal"));
 
-        // The press is still read during the hit's recoil, so it swings again when the cooldown ends.
-        EngineHost.Frames(30);
+        // The one press that hit swings once: no slash comes once the cooldown is over.
+        for (int i = 0; i < 30; i++) { EngineHost.Frame(); Assert.Equal(0, Slashes()); }
+        Assert.True(p.attackTemperature == 0 && !p.attackBuffered && enemy.HP == 5);
         // Up slash; a second press within the cooldown is buffered and swings when it ends.
         Hold("w");
         Tap("j");
