@@ -291,7 +291,8 @@ public class CrabBoss : MonoBehaviour
 		// walks closer first.
 		if (Mathf.Round(xSpeed * 10) != Mathf.Round((ditance) / (time2Jump) * 10)) {
 			Walk();
-			walkLeft = FacingPlayer() && facingRight == false;
+			// Walks toward the player's side, whichever way it faces.
+			walkLeft = ditance < 0;
 		}
 		else {
 		JumpAtPlayer();

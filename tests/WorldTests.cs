@@ -388,6 +388,14 @@ public class WorldTests : PlayerTest
         Assert.True(sent != null && thrown != null);
         EngineHost.Frames(5);
         Assert.Equal(sent.goingRight ? 1f : -1f, System.Math.Sign(sent.transform.position.x - waveX));
+        // Far off on the right, then behind it while it walks: its next walk heads left, to the player.
+        player.position = crab.transform.position + new Vector3(12, 0, 0);
+        for (int i = 0; i < 600 && !(state() == "BigCrab_Walk" && boss.facingRight); i++) EngineHost.Frame();
+        player.position = crab.transform.position + new Vector3(-12, 0, 0);
+        EngineHost.Frames(31);
+        float walkX = crab.transform.position.x;
+        EngineHost.Frames(10);
+        Assert.True(boss.facingRight && crab.transform.position.x < walkX - 0.5f);
 
         CombatData.DamageEntity(crab, Dir.Right, 6);
         EngineHost.Frame();
