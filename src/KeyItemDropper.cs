@@ -56,5 +56,7 @@ public class KeyItemDropper : MonoBehaviour
         print("Drop");
 
         Destroy(gameObject);
+        // The destroy waits for the frame's end; no further step drops again.
+        enabled = false;
     }
 }

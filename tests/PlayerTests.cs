@@ -492,8 +492,10 @@ public class PlayerTests : PlayerTest
         go.SetActive(true);
         EngineHost.Frames(10);
         Assert.True(go.transform.position.y > 3);
+        Time.timeScale = 3; // several fixed steps a frame, before its destroy takes effect
         for (int i = 0; i < 200 && dropper != null; i++) EngineHost.Frame();
         Assert.True(dropper == null);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Key(Clone)");
         GameObject dropped = GameObject.Find("Key(Clone)");
         Assert.True(dropped.activeInHierarchy && dropped.transform.parent == null);
         Assert.True(new Vector3(2, 0.25f, 0) == dropped.transform.position);
