@@ -44,6 +44,8 @@ public class DeadPilot : MonoBehaviour
             item.SetActive(true);
             item.transform.localScale = itemDrop.transform.lossyScale;
             Destroy(gameObject);
+            // The destroy waits for the frame's end; no further step drops again.
+            enabled = false;
         }
     }
 

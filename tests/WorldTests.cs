@@ -242,8 +242,11 @@ public class WorldTests : PlayerTest
         EngineHost.Frames(25);
         Assert.Same(normal, rend.sprite);
         CombatData.DamageEntity(pilot, Dir.Right);
+        Time.timeScale = 3; // several fixed steps before its destroy takes effect
         EngineHost.Frame();
+        Time.timeScale = 1;
         Assert.True(pilot == null);
+        Assert.Equal(1, Count("Key(Clone)"));
         Assert.True(new Vector3(2, 0, 0) == GameObject.Find("Key(Clone)").transform.position);
 
         nest.GetComponent<EnemySpawner>().SpawnAndDie();
