@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Wall that counts qualifying hits and destroys itself when hitsToBreak reaches zero; if
-/// saveBroken-style persistence applies, the broken state is keyed by name and scene.
+/// Wall that counts qualifying hits and destroys itself when hitsToBreak reaches zero; with
+/// saveBroken, the broken state is saved, keyed by name and scene.
 /// </summary>
 public class BreakableWall : MonoBehaviour
 {
@@ -68,7 +68,7 @@ public class BreakableWall : MonoBehaviour
             {
                 print("Door has already been destroyed. Something is screwy here...");
             }
-            else
+            else if (saveBroken)
             {
                 GameManager.instance.data.genericSaveBool.Add(uniqueName);
             }

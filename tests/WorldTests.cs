@@ -148,6 +148,8 @@ public class WorldTests : PlayerTest
             wall.direction = Dir.Down;
             wall.hitsToBreak = 2;
             wall.myName = "floor";
+            wall.saveBroken = true;
+            Obj("Crack", null, -4, 0).AddComponent<BreakableWall>().myName = "crack"; // not saved
             Set(wall, "effectOnHit", Obj("Chip", templates));
             DestructibleProp prop = Obj("Crate", null, 4, 0).AddComponent<DestructibleProp>();
             Set(prop, "effect", Obj("Dust", templates));
@@ -168,15 +170,17 @@ public class WorldTests : PlayerTest
         Assert.Equal(2, Count("Chip(Clone)"));
 
         CombatData.DamageEntity(GameObject.Find("Crate"), Dir.Right);
+        CombatData.DamageEntity(GameObject.Find("Crack"), Dir.Right);
         Assert.Contains(EngineHost.PlayedSounds, s => s.Key == null && s.Value == crash);
         EngineHost.Frame();
         Assert.Null(GameObject.Find("Floor"));
-        Assert.Null(GameObject.Find("Crate"));
+        Assert.Null(GameObject.Find("Crate") ?? GameObject.Find("Crack"));
         Assert.True(new Vector3(4, 0, 0) == GameObject.Find("Dust(Clone)").transform.position);
         Assert.Contains("floor_breakableDoor_Ruins", GameManager.instance.data.genericSaveBool);
         Enter("Ruins");
         Assert.Null(GameObject.Find("Floor"));
         Assert.NotNull(GameObject.Find("Crate"));
+        Assert.NotNull(GameObject.Find("Crack"));
     }
 
     [Fact]
