@@ -45,7 +45,7 @@ public class DamagingCollider : MonoBehaviour
     private void FixedUpdate()
     {
         //get all overlapping colliders of type Player
-        Vector2 combinedOffsets = (Vector2)transform.position + (Vector2)box.transform.TransformDirection(Vector2.Scale(offset, transform.lossyScale));
+        Vector2 combinedOffsets = (Vector2)transform.position + (Vector2)transform.TransformDirection(Vector2.Scale(offset, transform.lossyScale));
 
         Vector2 totalScale = Vector2.Scale(scale, transform.lossyScale);
         // lossyScale goes negative on flipped objects and the overlap size must be positive. The
@@ -53,7 +53,7 @@ public class DamagingCollider : MonoBehaviour
         totalScale.x = Mathf.Abs(totalScale.x);
         totalScale.y = Mathf.Abs(totalScale.y);
 
-        foreach (Collider2D coll in Physics2D.OverlapBoxAll(combinedOffsets, totalScale, box.transform.eulerAngles.z, playerLayer))
+        foreach (Collider2D coll in Physics2D.OverlapBoxAll(combinedOffsets, totalScale, transform.eulerAngles.z, playerLayer))
         {
 
             PlayerControllerPrototype player = coll.GetComponent<PlayerControllerPrototype>();

@@ -335,6 +335,15 @@ public class PlayerTests : PlayerTest
         Release("a");
         Assert.True(p.transform.position.x < x - 2);
 
+        // With no box of its own it hurts through its offset and scale.
+        DamagingCollider bare = new GameObject("Bare").AddComponent<DamagingCollider>();
+        bare.transform.position = p.transform.position + new Vector3(0, 1, 0);
+        bare.offset = new Vector2(0, -1);
+        bare.scale = new Vector2(1, 2);
+        EngineHost.Frame();
+        Assert.Equal(5, p.health);
+        Object.Destroy(bare.gameObject);
+
         // At 0 health GameManager.OnPlayerDeath runs once.
         EngineHost.Frames(60);
         p.health = 1;
