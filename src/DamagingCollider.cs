@@ -64,7 +64,9 @@ public class DamagingCollider : MonoBehaviour
                 // True when the hazard is left of the player.
                 if (transform.position.x < player.transform.position.x) dir = true;
 
-                player.TakeDamage(dir, damage, false);
+                // Without handlesSelf the hit is handed to DamagePlayer's listeners instead.
+                if (handlesSelf) player.TakeDamage(dir, damage, false);
+                else DamagePlayer.Invoke(player);
                 // Stop after the first hit so one step never damages twice.
                 return;
             }
