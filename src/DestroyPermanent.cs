@@ -20,7 +20,7 @@ public class DestroyPermanent : MonoBehaviour
         if(GameManager.instance.data.genericSaveBool.Contains(uniqueName)) {
             Destroy(gameObject);
         }
-        // Subscribed on a static event; the handler keeps running after this object is gone.
+        // Subscribed on a static event; SceneChange removes it once this object is gone.
         SceneManager.activeSceneChanged += SceneChange;
     }
 
@@ -29,6 +29,9 @@ public class DestroyPermanent : MonoBehaviour
         if(savedNow && GameManager.instance.data.genericSaveBool.Contains(uniqueName)) {
             GameManager.instance.data.genericSaveBool.Remove(uniqueName);
             savedNow = false;
+        }
+        if(this == null) {
+            SceneManager.activeSceneChanged -= SceneChange;
         }
     }
 
