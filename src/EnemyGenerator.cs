@@ -103,8 +103,8 @@ public class EnemyGenerator : MonoBehaviour
                 {
                     s2 += descriptorArray3[tempInt - descriptorArray1.Length - descriptorArray2.Length];
                 }
-                // With a count of 2 both words get ", ", so the line ends in a trailing separator.
-                if (changingInt >= 2)
+                // Every word but the last is followed by ", ".
+                if (i + 1 < changingInt)
                 {
                     s2 += ", ";
                 }
