@@ -14,6 +14,8 @@ public class ItemDoor : Interactable
     // Start is called before the first frame update
     void Start()
     {
+        // This Start replaces Interactable's, so the prompt is hidden here too.
+        interactText.gameObject.SetActive(false);
         // The scene name keeps identical myName values in different scenes apart, but two doors
         // sharing myName in one scene share state.
         uniqueName = myName + "_" + SceneManager.GetActiveScene().name;
