@@ -7,7 +7,7 @@ public class PlaySoundOnTriggerEnter : MonoBehaviour
     [Range(0,1)] public float volume;
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Volume is never applied here. An empty sound array throws.
-        source.PlayOneShot(sound[Random.Range(0, sound.Length)]);
+        // An empty sound array throws.
+        source.PlayOneShot(sound[Random.Range(0, sound.Length)], volume);
     }
 }

@@ -82,7 +82,8 @@ namespace UnityEngine
             EngineHost.PlayedSounds.Add(new KeyValuePair<AudioSource, AudioClip>(this, clipValue));
         }
         public void Stop() { playing = false; playTime = 0; }
-        public void PlayOneShot(AudioClip oneShot)
+        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1); }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             if (oneShot != null) EngineHost.PlayedSounds.Add(new KeyValuePair<AudioSource, AudioClip>(this, oneShot));
         }
