@@ -130,6 +130,8 @@ public class ChallengeArea : MonoBehaviour
                     isActive = true;
                     CloseAllGates();
                     StartWave();
+                    // A single wave is also the last one, so it too must be fully cleared.
+                    if (waves.Count == 1) waves[0].endwaveCount = 0;
                 }
             }
         }
