@@ -1668,7 +1668,7 @@ public class PlayerControllerPrototype : MonoBehaviour
     }
     public bool OnWall()
     {
-        Vector2 c = (Vector2)transform.position + wallSize;
+        Vector2 c = (Vector2)transform.position + wallOffset;
         Vector2 c1 = (Vector2)transform.position + wallOffset + new Vector2(wallSize.x, 0);
         bool c2 = (bool)(Physics2D.Linecast(c, c1, mapLayer));
         bool c3 = (bool)(Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer));
@@ -1681,7 +1681,7 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     public bool OnWallLeft()
     {
-        Vector2 c = (Vector2)transform.position + wallSize;
+        Vector2 c = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y);
         Vector2 c1 = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y) + new Vector2(-wallSize.x, 0);
         bool c2 = (bool)Physics2D.Linecast(c, c1, mapLayer);
         bool c3 = (bool)Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer);

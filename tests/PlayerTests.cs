@@ -100,6 +100,14 @@ public class PlayerTests : PlayerTest
     {
         PlayerControllerPrototype p = Level();
         PlayerScene.Block("Wall", new Vector2(2, 5), new Vector2(1, 10));
+        // A ledge beside the body at chest height is a wall on that side.
+        GameObject ledge = PlayerScene.Block("Ledge", new Vector2(1, 1.4f), new Vector2(1, 0.2f)).gameObject;
+        EngineHost.Frame();
+        Assert.True(p.onWall && !p.onWallLeft);
+        ledge.transform.position = new Vector3(-1, 1.4f);
+        EngineHost.Frame();
+        Assert.True(p.onWallLeft);
+        Object.Destroy(ledge);
         foreach (bool has in new[] { false, true })
         {
             p.hasWallJump = has;
