@@ -300,9 +300,9 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     void Update()
     {
-        // Input is refused during X recoil, transitions, interactions, blinks and lying down.
-        // Movement values written by code still apply.
-        input.acceptNewInput = (!recoilingX && !pState.transitioning && !interacting && !pState.blinkAttacking && !pState.lyingDown);
+        // Input is refused during X recoil, transitions, interactions, blinks, lying down and the
+        // menu. Movement values written by code still apply.
+        input.acceptNewInput = (!recoilingX && !pState.transitioning && !interacting && !pState.blinkAttacking && !pState.lyingDown && !inMenu);
 
         // topSpeed is the horizontal speed where the momentum-walk push (walkAccel) equals the
         // drag (velocity × groundDeaccel), so ground speed settles there. Both forces divide by

@@ -61,6 +61,18 @@ public class PlayerTests : PlayerTest
         Assert.Equal(0f, p.rb.velocity.x);
         Assert.Equal(x, p.transform.position.x);
         Assert.Equal(1f, p.transform.position.y, 3);
+
+        // In the menu (Tab) the walk keys do nothing; once it is closed they walk again.
+        Tap("tab");
+        Hold("d");
+        EngineHost.Frames(5);
+        Assert.Equal(x, p.transform.position.x);
+        Release("d");
+        Tap("tab");
+        Hold("d");
+        EngineHost.Frames(5);
+        Assert.True(p.transform.position.x > x + 0.5f);
+        Release("d");
     }
 
     // Heights of the player's feet over 60 frames of a jump held for the given frames.
