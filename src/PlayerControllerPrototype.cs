@@ -1273,11 +1273,13 @@ public class PlayerControllerPrototype : MonoBehaviour
         {
             input.movementAxis = new Vector2(1, 0);
             yield return new WaitForSeconds(entranceTime);
+            EnterScene.Invoke();
         }
         else if (entranceType == Door.DoorType.walkLeft)
         {
             input.movementAxis = new Vector2(-1, 0);
             yield return new WaitForSeconds(entranceTime);
+            EnterScene.Invoke();
         }
         else
         {
@@ -1305,7 +1307,6 @@ public class PlayerControllerPrototype : MonoBehaviour
                 pState.lyingDown = true;
                 print("WAKE UP");
                 yield return new WaitForSeconds(entranceTime);
-                EnterScene.Invoke();
                 EnterScene.Invoke();
                 // Lying down lasts until interact is held.
                 yield return new WaitUntil(()=>input.interactHeld);

@@ -120,6 +120,8 @@ public class SceneTests : PlayerTest
         EngineHost.AddScene("Menu", () => { });
         Start("Level1");
         PlayerControllerPrototype player = Player;
+        int entered = 0;
+        PlayerControllerPrototype.EnterScene.AddListener(() => entered++);
 
         EngineHost.Hold("<Keyboard>/d");
         Until(() => player.pState.transitioning);
@@ -130,6 +132,7 @@ public class SceneTests : PlayerTest
         Assert.Equal(new[] { "Level1", "LoadingScene", "Level2" }, visited);
         Assert.Same(player, Player);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(1, entered);
         Assert.True(player.input.acceptNewInput);
         // Walked right out of West (x -10) for transitionInTime.
         Assert.InRange(player.transform.position.x, 0f, 7f);
