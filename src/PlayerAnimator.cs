@@ -365,9 +365,8 @@ public class PlayerAnimator : MonoBehaviour
 
         if(animState.IsName("Jump") || animState.IsName("Fall"))
         {
-            // Plays every frame that a Jump or Fall clip is current while grounded, not only on
-            // the landing frame.
-            if (controller.Grounded())
+            // Plays once, on the landing frame.
+            if (controller.Grounded() && !groundedLastFrame)
             {
                 soundSource.PlayOneShot(landSound);
             }
