@@ -294,6 +294,13 @@ public class PlayerTests : PlayerTest
         Assert.True(p.Grounded() && p.transform.position.x > up.x + 5);
         Assert.Equal(1f, p.transform.position.y, 2);
 
+        // Toward a wall in range it stops at the wall (face at x + 5), not past it.
+        float x = p.transform.position.x;
+        PlayerScene.Block("Wall", new Vector2(x + 5.5f, 10), new Vector2(1, 20));
+        Tap("1");
+        EngineHost.Frames(6);
+        Assert.InRange(p.transform.position.x, x + 4, x + 5);
+
         // A hit during the parry's active steps turns into the parry slash.
         EngineHost.Frames(20);
         Hold("leftShift");
