@@ -300,9 +300,9 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     void Update()
     {
-        // Input is refused during X recoil, transitions, interactions, blinks and lying down.
-        // Movement values written by code still apply.
-        input.acceptNewInput = (!recoilingX && !pState.transitioning && !interacting && !pState.blinkAttacking && !pState.lyingDown);
+        // Input is refused during X recoil, transitions, interactions, blinks, lying down and the
+        // menu. Movement values written by code still apply.
+        input.acceptNewInput = (!recoilingX && !pState.transitioning && !interacting && !pState.blinkAttacking && !pState.lyingDown && !inMenu);
 
         // topSpeed is the horizontal speed where the momentum-walk push (walkAccel) equals the
         // drag (velocity × groundDeaccel), so ground speed settles there. Both forces divide by
@@ -1273,11 +1273,13 @@ public class PlayerControllerPrototype : MonoBehaviour
         {
             input.movementAxis = new Vector2(1, 0);
             yield return new WaitForSeconds(entranceTime);
+            EnterScene.Invoke();
         }
         else if (entranceType == Door.DoorType.walkLeft)
         {
             input.movementAxis = new Vector2(-1, 0);
             yield return new WaitForSeconds(entranceTime);
+            EnterScene.Invoke();
         }
         else
         {
@@ -1305,7 +1307,6 @@ public class PlayerControllerPrototype : MonoBehaviour
                 pState.lyingDown = true;
                 print("WAKE UP");
                 yield return new WaitForSeconds(entranceTime);
-                EnterScene.Invoke();
                 EnterScene.Invoke();
                 // Lying down lasts until interact is held.
                 yield return new WaitUntil(()=>input.interactHeld);
@@ -1668,7 +1669,7 @@ public class PlayerControllerPrototype : MonoBehaviour
     }
     public bool OnWall()
     {
-        Vector2 c = (Vector2)transform.position + wallSize;
+        Vector2 c = (Vector2)transform.position + wallOffset;
         Vector2 c1 = (Vector2)transform.position + wallOffset + new Vector2(wallSize.x, 0);
         bool c2 = (bool)(Physics2D.Linecast(c, c1, mapLayer));
         bool c3 = (bool)(Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer));
@@ -1681,7 +1682,7 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     public bool OnWallLeft()
     {
-        Vector2 c = (Vector2)transform.position + wallSize;
+        Vector2 c = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y);
         Vector2 c1 = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y) + new Vector2(-wallSize.x, 0);
         bool c2 = (bool)Physics2D.Linecast(c, c1, mapLayer);
         bool c3 = (bool)Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer);

@@ -61,6 +61,18 @@ public class PlayerTests : PlayerTest
         Assert.Equal(0f, p.rb.velocity.x);
         Assert.Equal(x, p.transform.position.x);
         Assert.Equal(1f, p.transform.position.y, 3);
+
+        // In the menu (Tab) the walk keys do nothing; once it is closed they walk again.
+        Tap("tab");
+        Hold("d");
+        EngineHost.Frames(5);
+        Assert.Equal(x, p.transform.position.x);
+        Release("d");
+        Tap("tab");
+        Hold("d");
+        EngineHost.Frames(5);
+        Assert.True(p.transform.position.x > x + 0.5f);
+        Release("d");
     }
 
     // Heights of the player's feet over 60 frames of a jump held for the given frames.
@@ -100,6 +112,14 @@ public class PlayerTests : PlayerTest
     {
         PlayerControllerPrototype p = Level();
         PlayerScene.Block("Wall", new Vector2(2, 5), new Vector2(1, 10));
+        // A ledge beside the body at chest height is a wall on that side.
+        GameObject ledge = PlayerScene.Block("Ledge", new Vector2(1, 1.4f), new Vector2(1, 0.2f)).gameObject;
+        EngineHost.Frame();
+        Assert.True(p.onWall && !p.onWallLeft);
+        ledge.transform.position = new Vector3(-1, 1.4f);
+        EngineHost.Frame();
+        Assert.True(p.onWallLeft);
+        Object.Destroy(ledge);
         foreach (bool has in new[] { false, true })
         {
             p.hasWallJump = has;
@@ -273,6 +293,13 @@ public class PlayerTests : PlayerTest
         EngineHost.Frames(8);
         Assert.True(p.Grounded() && p.transform.position.x > up.x + 5);
         Assert.Equal(1f, p.transform.position.y, 2);
+
+        // Toward a wall in range it stops at the wall (face at x + 5), not past it.
+        float x = p.transform.position.x;
+        PlayerScene.Block("Wall", new Vector2(x + 5.5f, 10), new Vector2(1, 20));
+        Tap("1");
+        EngineHost.Frames(6);
+        Assert.InRange(p.transform.position.x, x + 4, x + 5);
 
         // A hit during the parry's active steps turns into the parry slash.
         EngineHost.Frames(20);
