@@ -29,12 +29,12 @@ public class SceneLoader : MonoBehaviour
         // never finish with timeScale at 0.
         Time.timeScale = 0;
         AsyncOperation operation = SceneManager.LoadSceneAsync(sceneToLoad);
+        // Activation replaces this scene and its coroutine, so it waits until time runs again.
+        operation.allowSceneActivation = false;
         yield return new WaitForSecondsRealtime(0.5f);
         littleLoadIcon.SetBool("visible", true);
-        // Unity's async progress normally reaches 1 only once the scene is activated, which
-        // replaces this scene, so code after the loop may not run; the fade object, which
-        // survives the load, resets timeScale once the target scene is active.
-        while (operation.progress < 1)
+        // Progress holds at 0.9 while activation is held back.
+        while (operation.progress < 0.9f)
         {
             loadBar.fillAmount = operation.progress;
             yield return new WaitForEndOfFrame();
@@ -43,6 +43,7 @@ public class SceneLoader : MonoBehaviour
         littleLoadIcon.SetBool("visible", false);
         yield return new WaitForSecondsRealtime(0.5f);
         Time.timeScale = 1;
+        operation.allowSceneActivation = true;
     }
 
     public static void LoadSceneThroughLoadScreen(string sceneName)
@@ -106,7 +107,7 @@ public class SceneLoader : MonoBehaviour
             // Scene names compare case-insensitively, so the wait ends only when the requested
             // scene becomes active, not the loading scene.
             yield return new WaitUntil(() => SceneManager.GetActiveScene().name.ToLower() == sceneName.ToLower());
-            // The loading scene froze time and is gone before its own reset could run.
+            // The loading scene froze time and resets it before the target scene activates.
             Time.timeScale = 1;
             yield return new WaitForEndOfFrame();
             timer = Time.realtimeSinceStartup + fadeTime;

@@ -458,12 +458,13 @@ namespace UnityEngine
     {
         internal int sceneIndex;
         public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
 
-        // Progress rises to 0.9 over 30 frames, as a real load takes a moment; then the scene
-        // replaces the old one at once.
+        // Progress rises to 0.9 over 30 frames, as a real load takes a moment; then, once
+        // activation is allowed, the scene replaces the old one at once.
         internal void Advance()
         {
-            if (progress < 0.9f)
+            if (progress < 0.9f || !allowSceneActivation)
             {
                 progress = Mathf.Min(0.9f, progress + 0.03f);
                 return;

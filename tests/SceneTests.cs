@@ -139,6 +139,11 @@ public class SceneTests : PlayerTest
         EngineHost.Frame();
         Assert.True(Player == null && CameraController.cam == null && UIManagerPrototype.UIManInstance == null);
         Assert.NotNull(GameManager.instance);
+
+        // Straight through the loading screen, with no fade, time runs again in the new scene.
+        SceneLoader.LoadSceneThroughLoadScreen("Level1");
+        Until(() => Active == "Level1");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -152,7 +152,7 @@ public class UIAudioTests : PlayerTest
 
         PlayerControllerPrototype.protoPlayer.currencyAmount = 7;
         menu.ReturnToMenu();
-        EngineHost.Frames(80);
+        EngineHost.Frames(105);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Contains("\"currency\":7", File.ReadAllText(Path.Combine(saveFolder, "save.json")));
         Assert.True(PlayerControllerPrototype.protoPlayer == null && UIManagerPrototype.UIManInstance == null);
