@@ -200,6 +200,11 @@ public class UIManagerPrototype : MonoBehaviour
 
     void OnGUI()
     {
+        // Nothing to show until Update has found a player again.
+        if (player == null)
+        {
+            return;
+        }
         healthBar.value = player.health;
 
         // Assumes chargeHolder has at least maxCharge children, one pip each; pips below the
@@ -238,6 +243,10 @@ public class UIManagerPrototype : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
+        if (player == null)
+        {
+            return;
+        }
         timeSinceCurrencyChange += Time.deltaTime;
         // After a 3 second pause the displayed count rises by (t - 3)^2 per step, at least 1 and
         // never past the real amount. For example, at t = 5 it adds 4, and with only 2 left it

@@ -101,6 +101,10 @@ public class UIAudioTests : PlayerTest
         Assert.Equal(8f, bar.value);
         p.TakeDamage(true, 1);
         Assert.True(hud.healthAnim.GetBool("hurt"));
+
+        // Without a player, as after a scene change, the HUD waits for one.
+        Object.Destroy(p.gameObject);
+        EngineHost.Frames(60);
     }
 
     [Fact]
