@@ -55,7 +55,7 @@ public class CameraController : MonoBehaviour
     public void SpecialForceIntoCamzone()
     {
         // A zero-radius probe finds only zones containing the player's exact position; radius 3 is
-        // a wider retry, and the clamp below still needs a zone.
+        // a wider retry, and the clamp below is skipped when neither finds a zone.
         SetCamzoneAt(player.position);
         if (camzone == null)
         {
@@ -63,7 +63,8 @@ public class CameraController : MonoBehaviour
             SetCamzoneAt(player.position, 3);
         }
 
-        transform.position = new Vector3(Mathf.Clamp(transform.position.x, camzone.minPoint.x, camzone.maxPoint.x), Mathf.Clamp(transform.position.y, camzone.minPoint.y, camzone.maxPoint.y), transform.position.z);
+        if (camzone != null)
+            transform.position = new Vector3(Mathf.Clamp(transform.position.x, camzone.minPoint.x, camzone.maxPoint.x), Mathf.Clamp(transform.position.y, camzone.minPoint.y, camzone.maxPoint.y), transform.position.z);
     }
 
     // Update is called once per frame
@@ -110,7 +111,8 @@ public class CameraController : MonoBehaviour
 
         SetCamzoneAt(player.position);
         SetInClamp();
-        if (inClamp)
+        // With no zone found yet there are no bounds to ease into, so the camera follows.
+        if (inClamp || camzone == null)
         {
             MoveToTarget(distance);
         }

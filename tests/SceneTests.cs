@@ -290,5 +290,13 @@ public class SceneTests : PlayerTest
         EngineHost.Release("<Keyboard>/a");
         EngineHost.Frames(100);
         Assert.Equal(player.transform.position.x, cam.transform.position.x, 1);
+
+        // A camera starting while the player is outside every zone follows the player.
+        Object.Destroy(cam.gameObject);
+        player.transform.position = new Vector3(0, 100);
+        EngineHost.Frame();
+        PlayerScene.Camera();
+        EngineHost.Frames(5);
+        Assert.InRange(CameraController.cam.transform.position.y, 1f, 10f);
     }
 }
