@@ -67,6 +67,7 @@ public class UIManagerPrototype : MonoBehaviour
     public Text itemCollectText;
     public Image itemCollectSprite;
     public AudioSource collectSoundSource;
+    private Coroutine collectItemRoutine;
 
     #endregion
 
@@ -147,7 +148,12 @@ public class UIManagerPrototype : MonoBehaviour
         itemCollectText.text = "Collected " + name;
         itemCollectSprite.sprite = image;
 
-        StartCoroutine(CollectItemEnum());
+        // A note still showing restarts its 3 seconds for the new item.
+        if (collectItemRoutine != null)
+        {
+            StopCoroutine(collectItemRoutine);
+        }
+        collectItemRoutine = StartCoroutine(CollectItemEnum());
     }
 
     /// <summary>
