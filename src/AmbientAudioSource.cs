@@ -48,4 +48,10 @@ public class AmbientAudioSource : MonoBehaviour
         source.volume = 1;
         StartCoroutine(VolumeChange(-0.01f));
     }
+
+    void OnDestroy()
+    {
+        PlayerControllerPrototype.ExitScene.RemoveListener(SceneUnload);
+        PlayerControllerPrototype.EnterScene.RemoveListener(SceneLoad);
+    }
 }
