@@ -51,8 +51,12 @@ public class AmbientMusicExtraLayer : MonoBehaviour
         if (ambPlayer != null)
         {
             // Modulo wraps the main layer's time into this clip's length so clips of different
-            // lengths stay in range.
-            source.time = ambPlayer.MainPlayer.time % source.clip.length;
+            // lengths stay in range; the layer seeks only once it has drifted by more than a step.
+            float mainTime = ambPlayer.MainPlayer.time % source.clip.length;
+            if (Mathf.Abs(source.time - mainTime) > Time.fixedDeltaTime)
+            {
+                source.time = mainTime;
+            }
         }
     }
 
