@@ -20,4 +20,9 @@ public class VideoManager : MonoBehaviour
     {
         
     }
+
+    void OnDestroy()
+    {
+        Destroy(tex);
+    }
 }
