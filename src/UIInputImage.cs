@@ -19,6 +19,7 @@ public class UIInputImage : MonoBehaviour
         quad.gameObject.SetActive(false);
         key.gameObject.SetActive(false);
         button.gameObject.SetActive(false);
+        joystick.gameObject.SetActive(false);
         text.gameObject.SetActive(false);
     }
 
