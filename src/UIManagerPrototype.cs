@@ -67,6 +67,7 @@ public class UIManagerPrototype : MonoBehaviour
     public Text itemCollectText;
     public Image itemCollectSprite;
     public AudioSource collectSoundSource;
+    private Coroutine collectItemRoutine;
 
     #endregion
 
@@ -147,7 +148,12 @@ public class UIManagerPrototype : MonoBehaviour
         itemCollectText.text = "Collected " + name;
         itemCollectSprite.sprite = image;
 
-        StartCoroutine(CollectItemEnum());
+        // A note still showing restarts its 3 seconds for the new item.
+        if (collectItemRoutine != null)
+        {
+            StopCoroutine(collectItemRoutine);
+        }
+        collectItemRoutine = StartCoroutine(CollectItemEnum());
     }
 
     /// <summary>
@@ -200,6 +206,11 @@ public class UIManagerPrototype : MonoBehaviour
 
     void OnGUI()
     {
+        // Nothing to show until Update has found a player again.
+        if (player == null)
+        {
+            return;
+        }
         healthBar.value = player.health;
 
         // Assumes chargeHolder has at least maxCharge children, one pip each; pips below the
@@ -238,6 +249,10 @@ public class UIManagerPrototype : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
+        if (player == null)
+        {
+            return;
+        }
         timeSinceCurrencyChange += Time.deltaTime;
         // After a 3 second pause the displayed count rises by (t - 3)^2 per step, at least 1 and
         // never past the real amount. For example, at t = 5 it adds 4, and with only 2 left it

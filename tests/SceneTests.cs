@@ -142,6 +142,11 @@ public class SceneTests : PlayerTest
         EngineHost.Frame();
         Assert.True(Player == null && CameraController.cam == null && UIManagerPrototype.UIManInstance == null);
         Assert.NotNull(GameManager.instance);
+
+        // Straight through the loading screen, with no fade, time runs again in the new scene.
+        SceneLoader.LoadSceneThroughLoadScreen("Level1");
+        Until(() => Active == "Level1");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -288,5 +293,13 @@ public class SceneTests : PlayerTest
         EngineHost.Release("<Keyboard>/a");
         EngineHost.Frames(100);
         Assert.Equal(player.transform.position.x, cam.transform.position.x, 1);
+
+        // A camera starting while the player is outside every zone follows the player.
+        Object.Destroy(cam.gameObject);
+        player.transform.position = new Vector3(0, 100);
+        EngineHost.Frame();
+        PlayerScene.Camera();
+        EngineHost.Frames(5);
+        Assert.InRange(CameraController.cam.transform.position.y, 1f, 10f);
     }
 }

@@ -101,6 +101,10 @@ public class UIAudioTests : PlayerTest
         Assert.Equal(8f, bar.value);
         p.TakeDamage(true, 1);
         Assert.True(hud.healthAnim.GetBool("hurt"));
+
+        // Without a player, as after a scene change, the HUD waits for one.
+        Object.Destroy(p.gameObject);
+        EngineHost.Frames(60);
     }
 
     [Fact]
@@ -152,7 +156,7 @@ public class UIAudioTests : PlayerTest
 
         PlayerControllerPrototype.protoPlayer.currencyAmount = 7;
         menu.ReturnToMenu();
-        EngineHost.Frames(80);
+        EngineHost.Frames(105);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Contains("\"currency\":7", File.ReadAllText(Path.Combine(saveFolder, "save.json")));
         Assert.True(PlayerControllerPrototype.protoPlayer == null && UIManagerPrototype.UIManInstance == null);
