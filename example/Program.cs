@@ -35,7 +35,7 @@ public static class Program
             if (words[0] == "start")
             {
                 UnityEngine.Object.FindObjectOfType<UIFunctions>().StartGame();
-                EngineHost.Frames(words.Length > 1 ? int.Parse(words[1]) : 60);
+                EngineHost.Frames(words.Length > 1 ? int.Parse(words[1]) : 100);
             }
             else if (!Hold(words))
             {
