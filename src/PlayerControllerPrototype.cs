@@ -1643,12 +1643,12 @@ public class PlayerControllerPrototype : MonoBehaviour
     {
         // Three casts, straight, left-slanted and right-slanted, from groundOffset spanning
         // groundSize. Any hit counts as grounded.
-        Vector2 upGroundOffset = (Vector2)transform.position + groundOffset;
-        Vector2 upGroundSize = (Vector2)transform.position + groundOffset + new Vector2(0, groundSize.y);
+        Vector2 startPos = (Vector2)transform.position + groundOffset;
+        Vector2 endPos = (Vector2)transform.position + groundOffset + new Vector2(0, groundSize.y);
 
-        bool c = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize, groundLayer));
-        bool c1 = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize + new Vector2(groundSize.x, 0), groundLayer));
-        bool c2 = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize + new Vector2(-groundSize.x, 0), groundLayer));
+        bool c = Physics2D.Linecast(startPos, endPos, groundLayer);
+        bool c1 = Physics2D.Linecast(startPos, endPos + new Vector2(groundSize.x, 0), groundLayer);
+        bool c2 = Physics2D.Linecast(startPos, endPos + new Vector2(-groundSize.x, 0), groundLayer);
 
         if (c || c2 || c1)
             return true;
@@ -1656,12 +1656,12 @@ public class PlayerControllerPrototype : MonoBehaviour
     }
     public bool Roofed()
     {
-        Vector2 upGroundOffset = (Vector2)transform.position + roofOffset;
-        Vector2 upGroundSize = (Vector2)transform.position + roofOffset + new Vector2(0, roofSize.y);
+        Vector2 startPos = (Vector2)transform.position + roofOffset;
+        Vector2 endPos = (Vector2)transform.position + roofOffset + new Vector2(0, roofSize.y);
 
-        bool c = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize, groundLayer));
-        bool c1 = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize + new Vector2(roofSize.x, 0), groundLayer));
-        bool c2 = (bool)(Physics2D.Linecast(upGroundOffset, upGroundSize + new Vector2(-roofSize.x, 0), groundLayer));
+        bool c = Physics2D.Linecast(startPos, endPos, groundLayer);
+        bool c1 = Physics2D.Linecast(startPos, endPos + new Vector2(roofSize.x, 0), groundLayer);
+        bool c2 = Physics2D.Linecast(startPos, endPos + new Vector2(-roofSize.x, 0), groundLayer);
 
         if (c || c2 || c1)
             return true;
@@ -1669,11 +1669,11 @@ public class PlayerControllerPrototype : MonoBehaviour
     }
     public bool OnWall()
     {
-        Vector2 c = (Vector2)transform.position + wallOffset;
-        Vector2 c1 = (Vector2)transform.position + wallOffset + new Vector2(wallSize.x, 0);
-        bool c2 = (bool)(Physics2D.Linecast(c, c1, mapLayer));
-        bool c3 = (bool)(Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer));
-        bool c4 = (bool)(Physics2D.Linecast(c, c1 + new Vector2(0, -wallSize.y), mapLayer));
+        Vector2 startPos = (Vector2)transform.position + wallOffset;
+        Vector2 endPos = (Vector2)transform.position + wallOffset + new Vector2(wallSize.x, 0);
+        bool c2 = Physics2D.Linecast(startPos, endPos, mapLayer);
+        bool c3 = Physics2D.Linecast(startPos, endPos + new Vector2(0, wallSize.y), mapLayer);
+        bool c4 = Physics2D.Linecast(startPos, endPos + new Vector2(0, -wallSize.y), mapLayer);
         // Contact on either side counts, so OnWall includes OnWallLeft.
         if (c2 || c4 || c3 || OnWallLeft())
             return true;
@@ -1682,11 +1682,11 @@ public class PlayerControllerPrototype : MonoBehaviour
 
     public bool OnWallLeft()
     {
-        Vector2 c = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y);
-        Vector2 c1 = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y) + new Vector2(-wallSize.x, 0);
-        bool c2 = (bool)Physics2D.Linecast(c, c1, mapLayer);
-        bool c3 = (bool)Physics2D.Linecast(c, c1 + new Vector2(0, wallSize.y), mapLayer);
-        bool c4 = (bool)Physics2D.Linecast(c, c1 + new Vector2(0, -wallSize.y), mapLayer);
+        Vector2 startPos = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y);
+        Vector2 endPos = (Vector2)transform.position + new Vector2(-wallOffset.x, wallOffset.y) + new Vector2(-wallSize.x, 0);
+        bool c2 = Physics2D.Linecast(startPos, endPos, mapLayer);
+        bool c3 = Physics2D.Linecast(startPos, endPos + new Vector2(0, wallSize.y), mapLayer);
+        bool c4 = Physics2D.Linecast(startPos, endPos + new Vector2(0, -wallSize.y), mapLayer);
 
         if (c2 || c4 || c3)
             return true;
