@@ -137,14 +137,14 @@ public class CameraController : MonoBehaviour
 
     void SetCamzoneAt(Vector2 position, float radius = 0)
     {
-        var rxhit = Physics2D.OverlapCircleAll(position, radius, LayerMask.GetMask("Camzone"));
+        var hits = Physics2D.OverlapCircleAll(position, radius, LayerMask.GetMask("Camzone"));
         // With overlapping zones, the first one that is neither the current nor the previous zone
         // is taken, and the current zone becomes previous.
-        if (rxhit.Length > 1)
+        if (hits.Length > 1)
         {
-            for(int i = 0; i < rxhit.Length; i += 1)
+            for(int i = 0; i < hits.Length; i += 1)
             {
-                var zone = rxhit[i].GetComponent<CameraZone>();
+                var zone = hits[i].GetComponent<CameraZone>();
                 if (zone != camzone && zone != prevCamzone)
                 {
                     prevCamzone = camzone;
@@ -161,9 +161,9 @@ public class CameraController : MonoBehaviour
                 }
             }
         }
-        else if(rxhit.Length == 1)
+        else if(hits.Length == 1)
         {
-            camzone = rxhit[0].GetComponent<CameraZone>();
+            camzone = hits[0].GetComponent<CameraZone>();
             prevCamzone = camzone;
             if (ambiencePlayer != null)
             {
