@@ -68,7 +68,7 @@ public class PlayerAnimator : MonoBehaviour
             SetStateTo("LyingDown");
             // Set every frame while lying down so the Kneel phase after getting up always lasts
             // about a third of a second.
-            arbitTimer = 0.33333334f;
+            arbitTimer = 1f / 3f;
         }
         else if ((currentState == "LyingDown" || currentState == "Kneel") && (arbitTimer > 0 && controller.onBench == false)) //arbitrary timer wait before going back to normal to give animations time to play at least a bit
         {
