@@ -84,6 +84,6 @@ public class Bench : MonoBehaviour
         Gizmos.DrawWireCube(transform.position, size);
 
         Gizmos.color = Color.blue;
-        Gizmos.DrawWireSphere((Vector3)((Vector2)transform.position + sitSpot), 1);
+        Gizmos.DrawWireSphere((Vector2)transform.position + sitSpot, 1);
     }
 }

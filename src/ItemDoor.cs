@@ -35,8 +35,6 @@ public class ItemDoor : Interactable
     {
         base.Interaction();
 
-        var data = GameManager.instance.data;
-
         // Infinity from CheckIDOfItem is taken to mean the item is not held.
         if (GameManager.instance.CheckIDOfItem(itemName, false) != Mathf.Infinity)
         {
